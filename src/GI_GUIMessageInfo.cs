@@ -1,0 +1,16 @@
+using UnityEngine;
+
+public class GI_GUIMessageInfo
+{
+	#region /***** PUBLIC VARIABLES AND PROPERTIES *****/
+	// THE CONTROLLER USED FOR DETERMINING WHEN TO REMOVE THE MESSAGE
+	public GI_RaceDriverAbstractController TheController = null;
+	
+	// MESSAGE INFO
+	public string TheMessage;
+	/// <summary>
+	/// Duration is in whatever units the code displaying the message uses; zero is the default.
+	/// </summary>
+	public float TheDuration = 0.0f;
+	#endregion
+}
