@@ -222,7 +222,7 @@ public class SoundController : MonoBehaviour {
 		float pitchFactor = 0;
 		int currentGear = 0;
 
-		if ((car.GetGearStatus() == TransmissionStatus.Stopped) && (car.HasFocus())) //hacky (and not realistic) way of revving engine if we are the player
+		if ((car.GetGearStatus() == GI_RaceDriverController_GearStatus.Neutral) && (car.HasFocus())) //hacky (and not realistic) way of revving engine if we are the player
 		{
 			// The pitch factor steps toward the throttle at 0.8 per second, so going from 0 to
 			// full throttle takes 1.25 s.
@@ -309,7 +309,7 @@ public class SoundController : MonoBehaviour {
 		float maxdnc = 0.5f; //max volume of the D and C engine sounds
 		float minc = 0.2f; //min volume of the C engine noise
 
-		if (car.GetGearStatus() == TransmissionStatus.Stopped)
+		if (car.GetGearStatus() == GI_RaceDriverController_GearStatus.Neutral)
 		{
 			maxdnc = 0.5f;
 			minc = 0.5f;

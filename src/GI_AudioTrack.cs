@@ -1,0 +1,6 @@
+public enum GI_AudioTrack
+{
+	Music,
+	Scene,
+	Track1
+}

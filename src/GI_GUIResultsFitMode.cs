@@ -1,0 +1,5 @@
+public enum GI_GUIResultsFitMode
+{
+	Stretch,
+	Offset
+}

@@ -1,0 +1,8 @@
+public enum GI_GameManager_RaceType
+{
+	Race,
+	QuickRace,
+	Qualify,
+	Cinematic,
+	Preview
+}

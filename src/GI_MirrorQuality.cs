@@ -1,0 +1,4 @@
+public enum GI_MirrorQuality
+{
+	Off
+}

@@ -1,0 +1,5 @@
+public enum GI_RaceDriverController_ConnectionStatus
+{
+	Disconnected,
+	Connected
+}

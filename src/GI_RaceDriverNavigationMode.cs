@@ -1,0 +1,6 @@
+public enum GI_RaceDriverNavigationMode
+{
+	LineFollowing,
+	Recovery,
+	SpeedAveraging
+}

@@ -1,0 +1,7 @@
+public enum GI_RaceTrackManager_RaceStatus
+{
+	NotInitialized,
+	GetReady,
+	Countdown,
+	Racing
+}

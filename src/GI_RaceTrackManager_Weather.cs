@@ -1,0 +1,5 @@
+public enum GI_RaceTrackManager_Weather
+{
+	Dry,
+	Wet
+}

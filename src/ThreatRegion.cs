@@ -1,0 +1,9 @@
+public enum ThreatRegion
+{
+	Front,
+	Left,
+	Right,
+	LongRange,
+	Sphere,
+	Merge
+}
