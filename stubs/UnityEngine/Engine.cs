@@ -83,8 +83,7 @@ namespace UnityEngine
 				GUI.BeginPass();
 				try { CallAll("OnGUI", false); }
 				finally { GUI.EndPass(); }
-				for (int i = 0; i < pendingDestroy.Count; i++) DestroyNow(pendingDestroy[i]);
-				pendingDestroy.Clear();
+				DestroyPending();
 			}
 			finally { stepping = false; }
 			DoLoads();
@@ -226,6 +225,12 @@ namespace UnityEngine
 			}
 		}
 
+		static void DestroyPending()
+		{
+			for (int i = 0; i < pendingDestroy.Count; i++) DestroyNow(pendingDestroy[i]);
+			pendingDestroy.Clear();
+		}
+
 		internal static void QueueDestroy(Object o)
 		{
 			if (o) pendingDestroy.Add(o);
@@ -266,6 +271,7 @@ namespace UnityEngine
 		static void DoLoads()
 		{
 			if (loading || pendingLoads.Count == 0) return;
+			DestroyPending();
 			var now = pendingLoads.ToArray();
 			pendingLoads.Clear();
 			loading = true;
