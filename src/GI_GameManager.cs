@@ -345,7 +345,7 @@ public class GI_GameManager : MonoBehaviour
 		string newest = null;
 		foreach (string path in ProfilePaths())
 		{
-			if (newest == null || File.GetLastWriteTimeUtc(path) > File.GetLastWriteTimeUtc(newest))
+			if (ReadProfile(path) != null && (newest == null || File.GetLastWriteTimeUtc(path) > File.GetLastWriteTimeUtc(newest)))
 			{
 				newest = path;
 			}

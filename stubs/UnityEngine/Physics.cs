@@ -201,10 +201,13 @@ namespace UnityEngine
 					if (ra == rb)
 						continue;
 					Collider a = cols[i], b = cols[j];
+					// The project's layer matrix: "Car Trigger" (car sensors, track zones) does not meet itself.
+					if (a.gameObject.layer == 13 && b.gameObject.layer == 13)
+						continue;
 					Vector3 lo = Vector3.Max(box[i].min, box[j].min), hi = Vector3.Min(box[i].max, box[j].max), pen = hi - lo;
 					if (a.isTrigger || b.isTrigger)
 					{
-						if (pen.x <= 0f || pen.y <= 0f || pen.z <= 0f)
+						if (pen.x <= 0f || pen.y <= 0f || pen.z <= 0f || !AlongBoxAxes(a, box[j]) || !AlongBoxAxes(b, box[i]))
 							continue;
 						trig.Add((a, b));
 						if (!Has(triggerPairs, a, b))
@@ -249,6 +252,25 @@ namespace UnityEngine
 			Vector3 point = (lo + hi) * 0.5f;
 			Send(a, ra, message, new Collision(b, rb, va - vb, point, n));
 			Send(b, rb, message, new Collision(a, ra, vb - va, point, -n));
+		}
+
+		// A trigger box turned with its object meets the other's bounds only if they also overlap along the box's own
+		// axes (its axis-aligned bounds alone would make a car's side sensors reach all round it in a bend).
+		static bool AlongBoxAxes(Collider c, Bounds other)
+		{
+			BoxCollider b = c as BoxCollider;
+			if (b == null)
+				return true;
+			Transform t = b.transform;
+			Vector3 s = t.lossyScale, d = other.center - t.TransformPoint(b.center), e = other.extents;
+			Vector3[] axes = { t.right, t.up, t.forward };
+			for (int k = 0; k < 3; k++)
+			{
+				Vector3 n = axes[k];
+				if (Mathf.Abs(Vector3.Dot(d, n)) > Mathf.Abs(b.size[k] * s[k]) * 0.5f + Mathf.Abs(n.x) * e.x + Mathf.Abs(n.y) * e.y + Mathf.Abs(n.z) * e.z)
+					return false;
+			}
+			return true;
 		}
 
 		static bool Has(HashSet<(Collider, Collider)> set, Collider a, Collider b) { return set.Contains((a, b)) || set.Contains((b, a)); }
