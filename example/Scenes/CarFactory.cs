@@ -49,11 +49,11 @@ public static class CarFactory
 		// resistance, applied as impulses every physics step, are kept low (about 130 mph top speed).
 		car.EngineTorqueCurve = new AnimationCurve(new Keyframe(1000, 800), new Keyframe(2500, 600), new Keyframe(4000, 480), new Keyframe(6000, 380));
 		car.brakeTorque = 400;
-		// The plain physics turns the car by the steer angle without tyre slip, so the lock is kept modest.
-		car.maximumTurn = 12;
-		car.minimumTurn = 3;
 		car.coefDrag = 0.04f;
 		car.coefRollingResistance = 0.001f;
+		// The plain physics turns the car by the steer angle without tyre slip, so the lock is kept modest.
+		car.maximumTurn = 15;
+		car.minimumTurn = 5;
 
 		for (int side = -1; side <= 1; side += 2)
 		{

@@ -106,12 +106,14 @@ public static class TrackScene
 	}
 
 	// Road (top at y 0) on the straights and corner squares, off-road ground just below, kerbs at the corner apexes,
-	// walls round the outside and an infield block (a cross plus a square in each corner, clear of the inner arc).
+	// walls round the outside and an infield block (a cross, filled out in each corner to the inner arc).
 	static void AddGround(Material asphalt)
 	{
 		float zs = Lz / 2 + R, xs = Lx / 2 + R, corner = R + W / 2;
 		float ox = xs + W / 2 + Verge, oz = zs + W / 2 + Verge, ix = xs - W / 2 - Verge, iz = zs - W / 2 - Verge;
-		float notch = (R - W / 2 - Verge) / Mathf.Sqrt(2) - 6;
+		// Three boxes inside the quarter circle of the infield's edge fill each corner of the infield.
+		float inner = R - W / 2 - Verge - 0.5f;
+		Vector2[] fill = { new Vector2(0.71f, 0.71f) * inner, new Vector2(0.92f, 0.38f) * inner, new Vector2(0.38f, 0.92f) * inner };
 		Material grass = Assets.Material("Grass", Assets.Texture("Grass"));
 		Material wall = Assets.Material("Barrier", Assets.Texture("Barrier"));
 		Material kerb = Assets.Material("Kerb", Assets.Texture("Kerb"));
@@ -126,7 +128,8 @@ public static class TrackScene
 			{
 				Vector3 c = new Vector3(s * Lx / 2, 0, t * Lz / 2);
 				Block("Road", "Road", c + new Vector3(s * corner / 2, -0.5f, t * corner / 2), new Vector3(corner, 1, corner), asphalt);
-				Block("Infield", "Track Barriers", c + new Vector3(s * notch / 2, 0.75f, t * notch / 2), new Vector3(notch, 1.5f, notch), wall);
+				foreach (Vector2 e in fill)
+					Block("Infield", "Track Barriers", c + new Vector3(s * e.x / 2, 0.75f, t * e.y / 2), new Vector3(e.x, 1.5f, e.y), wall);
 				for (int k = 1; k <= 3; k++)
 				{
 					float a = k * 22.5f * Mathf.Deg2Rad;
