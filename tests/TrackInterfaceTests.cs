@@ -5,9 +5,7 @@ public class TrackInterfaceTests
 {
 	static GI_RaceTrackManager_TrackInterface Interface()
 	{
-		var ti = new GI_RaceTrackManager_TrackInterface(Vector3.zero, Quaternion.identity, 10.0f, new LayerMask());
-		ti.SetRotation(Quaternion.identity);
-		return ti;
+		return new GI_RaceTrackManager_TrackInterface(Vector3.zero, Quaternion.identity, 10.0f, new LayerMask());
 	}
 
 	[Fact]

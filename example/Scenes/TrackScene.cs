@@ -89,8 +89,6 @@ public static class TrackScene
 		{
 			Quaternion rotation = Quaternion.Euler(0, yaws[i], 0);
 			GI_RaceTrackManager_TrackInterface ti = new GI_RaceTrackManager_TrackInterface(points[i], rotation, W, 0);
-			// The constructor places the walls before it knows the axes.
-			ti.SetRotation(rotation);
 			ti.Radius = 45;
 			// Slow from the last straight interface before a corner to the corner's end. In corners the lines move
 			// outwards, as drivers aiming ahead along them cut the bend.
