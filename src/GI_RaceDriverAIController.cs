@@ -682,7 +682,7 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 				// - If the threat has a static threat to his left and right, then try to squeeze past
 				// - 		slow down if avoidance not possible
 				if (Threats[(int)ThreatRegion.LongRange].tiGameObject != null) {
-					int carLayer = LayerMask.NameToLayer("Car");
+					int carLayer = 1 << LayerMask.NameToLayer("Car");
 					float weight = 1.0f;
 					Bounds colliderBound = Threats[(int)ThreatRegion.LongRange].tiCollider.bounds;
 					

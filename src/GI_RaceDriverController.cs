@@ -95,7 +95,7 @@ public class GI_RaceDriverController : GI_RaceDriverAbstractController
 	
 	public override GI_RaceDriverController_GearStatus GetGearStatus()
 	{
-		// Neutral while disconnected, or before the race is past GetReady, so input cannot move
+		// Neutral while disconnected, or before the race is past the countdown, so input cannot move
 		// the car before the start.
 		if (ConnectionStatus == GI_RaceDriverController_ConnectionStatus.Disconnected)
 		{
@@ -104,7 +104,7 @@ public class GI_RaceDriverController : GI_RaceDriverAbstractController
 		
 		GI_RaceTrackManager_RaceStatus raceStatus = TrackManager.GetRaceStatus();
 		
-		if (raceStatus == GI_RaceTrackManager_RaceStatus.NotInitialized || raceStatus == GI_RaceTrackManager_RaceStatus.GetReady)
+		if (raceStatus == GI_RaceTrackManager_RaceStatus.NotInitialized || raceStatus == GI_RaceTrackManager_RaceStatus.GetReady || raceStatus == GI_RaceTrackManager_RaceStatus.Countdown)
 		{
 			return GI_RaceDriverController_GearStatus.Neutral;
 		}

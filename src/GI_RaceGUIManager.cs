@@ -65,9 +65,7 @@ public class GI_RaceGUIManager : MonoBehaviour
 		nr2=Random.Range(2,6);
 		do
 		{
-			// This loop starts at index 1, so optiuni[0] keeps its previous value unless j lands
-			// on it.
-			for(int i=1; i<5; ++i)
+			for(int i=0; i<5; ++i)
 			{
 				optiuni[i]=Random.Range(12,45);
 				
