@@ -31,8 +31,8 @@ public class GI_RaceTrackManager : MonoBehaviour
 	public float MinTrackPrediction = 8.0f;
 	public float MaxTrackPrediction = 30.0f;
 	public float GetReadyTime = 1.0f;
-	// Height above the race line at which ResetCar puts a car's origin.
-	public float ResetHeight = 0.5f;
+	// Height above the race line at which ResetCar puts a car's origin; 0 stands it on the road, as the grid does.
+	public float ResetHeight = 0.0f;
 	public List<GI_RaceTrackManager_TrackSurfaceModifier> SurfaceModifiers = new List<GI_RaceTrackManager_TrackSurfaceModifier>();
 	public GI_RaceTrackManager_TimeOfDay TimeOfDay;
 	public GI_RaceTrackManager_Visibility Visibility;
