@@ -78,6 +78,9 @@ public static class Commands
 					if (s.isPlaying)
 						o.WriteLine(s.gameObject.name + ": " + (s.clip != null ? s.clip.name : "-") + " volume " + F(s.volume) + " pitch " + F(s.pitch));
 				}
+				if (GI_AudioManager.Instance)
+					foreach (GI_AudioTrack t in Enum.GetValues(typeof(GI_AudioTrack)))
+						o.WriteLine("track " + t + " volume " + F(GI_AudioManager.Instance.GetTrackVolume(t)) + (GI_AudioManager.Instance.IsTrackEnabled(t) ? "" : " disabled"));
 				break;
 			default:
 				o.WriteLine("unknown command '" + cmd + "' (commands: load, run, axis, hold, release, press, key, mouse, click, type, screen, tree, cars, audio)");

@@ -12,10 +12,10 @@ public class AudioTests
 		return string.Join("\n", Play.Do(commands.Append("audio").ToArray()).Split('\n').Where(l => l.StartsWith("Audio Manager")));
 	}
 
+	// The tracks, as `audio` lists them.
 	static string Tracks()
 	{
-		return string.Join(", ", new[] { GI_AudioTrack.Music, GI_AudioTrack.Scene, GI_AudioTrack.Track1 }.Select(t =>
-			t + " " + Audio.GetTrackVolume(t) + (Audio.IsTrackEnabled(t) ? " on" : " off")));
+		return string.Join(", ", Play.Do("audio").Split('\n').Where(l => l.StartsWith("track ")).Select(l => l.Substring(6).TrimEnd('\r')));
 	}
 
 	[Theory]
@@ -35,10 +35,10 @@ public class AudioTests
 	}
 
 	[Theory]
-	[InlineData("Closing Credits", "Music 1 on, Scene 0 on, Track1 0 on")]
-	[InlineData("Default", "Music 1 on, Scene 1 on, Track1 0 on")]
-	[InlineData("Main Menu", "Music 1 on, Scene 1 on, Track1 0 on")]
-	[InlineData("Next Stage", "Music 1 on, Scene 1 off, Track1 1 off")]
+	[InlineData("Closing Credits", "Music volume 1, Scene volume 0, Track1 volume 0")]
+	[InlineData("Default", "Music volume 1, Scene volume 1, Track1 volume 0")]
+	[InlineData("Main Menu", "Music volume 1, Scene volume 1, Track1 volume 0")]
+	[InlineData("Next Stage", "Music volume 1, Scene volume 1 disabled, Track1 volume 1 disabled")]
 	public void EachScreenSetsItsTracks(string scene, string tracks)
 	{
 		Play.Start(scene);
@@ -116,7 +116,7 @@ public class AudioTests
 		Assert.Null(Audio.Play("No Such Sound", Vector3.zero, 1, GI_AudioTrack.Music));
 		Assert.Null(Audio.Play("Stamp", Vector3.zero, 1, GI_AudioTrack.Track1));
 		// The track's cars came in with Track1 off: only the music plays.
-		Assert.All(Play.Do("run 10", "audio").TrimEnd().Split('\n'), l => Assert.StartsWith("Audio Manager: Game Music 2", l));
+		Assert.All(Play.Do("run 10", "audio").TrimEnd().Split('\n').Where(l => !l.StartsWith("track ")), l => Assert.StartsWith("Audio Manager: Game Music 2", l));
 	}
 
 	[Fact]
