@@ -1,7 +1,7 @@
 // Stand-in for the Google Mobile Ads plug-in: a banner that loads and shows no ad.
 namespace GoogleMobileAds.Api
 {
-	public enum AdPosition { Top, Bottom }
+	public enum AdPosition { Top }
 
 	public class AdSize
 	{

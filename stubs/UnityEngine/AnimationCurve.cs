@@ -23,18 +23,12 @@ namespace UnityEngine
 		public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
 		public AnimationCurve() { }
 
-		public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
-		{
-			return new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
-		}
-
 		public Keyframe[] keys
 		{
 			get { return k.ToArray(); }
 			set { k.Clear(); if (value != null) foreach (Keyframe f in value) AddKey(f); }
 		}
 		public int length { get { return k.Count; } }
-		public Keyframe this[int index] { get { return k[index]; } }
 
 		// Returns the new key's index, or -1 when a key already sits at that time.
 		public int AddKey(Keyframe key)
@@ -45,7 +39,6 @@ namespace UnityEngine
 			k.Insert(i, key);
 			return i;
 		}
-		public int AddKey(float time, float value) { return AddKey(new Keyframe(time, value)); }
 
 		public float Evaluate(float time)
 		{

@@ -30,7 +30,5 @@ namespace UnityEngine
 			Engine.Load(name, op);
 			return op;
 		}
-
-		public static void Quit() { }
 	}
 }

@@ -3,7 +3,7 @@ using System;
 
 namespace UnityEngine
 {
-	public enum AudioRolloffMode { Logarithmic, Linear, Custom }
+	public enum AudioRolloffMode { Logarithmic, Linear }
 
 	public sealed class AudioClip : Object
 	{
@@ -25,19 +25,10 @@ namespace UnityEngine
 		public float volume = 1f;
 		public float pitch = 1f;
 		public bool loop;
-		public bool mute;
 		public AudioRolloffMode rolloffMode;
-		public float minDistance = 1f;
-		public float maxDistance = 500f;
 
 		// Playing from Play until Stop, or, unless looping, until the clip has run out in game time (at |pitch| speed).
 		public bool isPlaying { get { return playing && clip != null && (loop || Elapsed < clip.length); } }
-
-		public float time
-		{
-			get { return isPlaying && clip.length > 0f ? Elapsed % clip.length : 0f; }
-			set { started = Time.time - value / Speed; }
-		}
 
 		float Speed { get { return Math.Max(Math.Abs(pitch), 1e-6f); } }
 		float Elapsed { get { return (Time.time - started) * Speed; } }
@@ -49,7 +40,5 @@ namespace UnityEngine
 		}
 
 		public void Stop() { playing = false; }
-
-		public void PlayOneShot(AudioClip clip, float volumeScale = 1f) { }
 	}
 }

@@ -27,7 +27,7 @@ namespace UnityEngine
 		}
 	}
 
-	public enum LightType { Spot, Directional, Point, Area }
+	public enum LightType { Spot, Point }
 
 	public sealed class Light : Behaviour
 	{

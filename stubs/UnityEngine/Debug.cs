@@ -1,4 +1,4 @@
-// Stand-in for Unity's Debug: Log prints to standard output, warnings and errors to standard error.
+// Stand-in for Unity's Debug: Log prints to standard output, errors to standard error.
 using System;
 
 namespace UnityEngine
@@ -8,7 +8,6 @@ namespace UnityEngine
 		static string Text(object message) { return message is Object && !(Object)message || message == null ? "Null" : message.ToString(); }
 
 		public static void Log(object message) { Console.Out.WriteLine(Text(message)); }
-		public static void LogWarning(object message) { Console.Error.WriteLine("Warning: " + Text(message)); }
 		public static void LogError(object message) { Console.Error.WriteLine("Error: " + Text(message)); }
 
 		public static void LogException(Exception e)

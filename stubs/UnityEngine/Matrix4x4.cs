@@ -1,4 +1,4 @@
-// Stand-in for Unity's Matrix4x4: TRS, products, point/vector transforms and inverse.
+// Stand-in for Unity's Matrix4x4: TRS, products and point/vector transforms.
 using System;
 
 namespace UnityEngine
@@ -35,7 +35,6 @@ namespace UnityEngine
 			}
 		}
 
-		public static Matrix4x4 zero { get { return new Matrix4x4(); } }
 		public static Matrix4x4 identity { get { return new Matrix4x4 { m00 = 1f, m11 = 1f, m22 = 1f, m33 = 1f }; } }
 
 		public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
@@ -49,7 +48,6 @@ namespace UnityEngine
 				m03 = pos.x, m13 = pos.y, m23 = pos.z, m33 = 1f
 			};
 		}
-		public static Matrix4x4 Scale(Vector3 s) { return new Matrix4x4 { m00 = s.x, m11 = s.y, m22 = s.z, m33 = 1f }; }
 
 		public static Matrix4x4 operator *(Matrix4x4 a, Matrix4x4 b)
 		{
@@ -71,49 +69,5 @@ namespace UnityEngine
 		{
 			return new Vector3(m00 * v.x + m01 * v.y + m02 * v.z, m10 * v.x + m11 * v.y + m12 * v.z, m20 * v.x + m21 * v.y + m22 * v.z);
 		}
-
-		public bool isIdentity { get { return this == identity; } }
-
-		// Gauss-Jordan with partial pivoting; a singular matrix gives zero, as Unity.
-		public Matrix4x4 inverse
-		{
-			get
-			{
-				Matrix4x4 a = this, inv = identity;
-				for (int c = 0; c < 4; c++)
-				{
-					int p = c;
-					for (int r = c + 1; r < 4; r++)
-						if (Math.Abs(a[r, c]) > Math.Abs(a[p, c])) p = r;
-					if (Math.Abs(a[p, c]) < 1E-12f)
-						return zero;
-					for (int k = 0; k < 4; k++)
-					{
-						float t = a[c, k]; a[c, k] = a[p, k]; a[p, k] = t;
-						t = inv[c, k]; inv[c, k] = inv[p, k]; inv[p, k] = t;
-					}
-					float d = a[c, c];
-					for (int k = 0; k < 4; k++) { a[c, k] /= d; inv[c, k] /= d; }
-					for (int r = 0; r < 4; r++)
-					{
-						if (r == c) continue;
-						float f = a[r, c];
-						for (int k = 0; k < 4; k++) { a[r, k] -= f * a[c, k]; inv[r, k] -= f * inv[c, k]; }
-					}
-				}
-				return inv;
-			}
-		}
-		public static Matrix4x4 Inverse(Matrix4x4 m) { return m.inverse; }
-
-		public static bool operator ==(Matrix4x4 a, Matrix4x4 b)
-		{
-			for (int i = 0; i < 16; i++)
-				if (a[i] != b[i]) return false;
-			return true;
-		}
-		public static bool operator !=(Matrix4x4 a, Matrix4x4 b) { return !(a == b); }
-		public override bool Equals(object o) { return o is Matrix4x4 m && this == m; }
-		public override int GetHashCode() { return HashCode.Combine(m00, m11, m22, m03, m13, m23); }
 	}
 }

@@ -19,8 +19,6 @@ namespace UnityEngine
 			set { Component c = this as Component; if (c != null && (object)c.go != null) c.go.ownName = value; else ownName = value; }
 		}
 
-		public int GetInstanceID() { return id; }
-
 		static bool Dead(Object o) { return (object)o == null || o.destroyed; }
 		public static bool operator ==(Object a, Object b) { bool da = Dead(a), db = Dead(b); return da || db ? da && db : ReferenceEquals(a, b); }
 		public static bool operator !=(Object a, Object b) { return !(a == b); }
@@ -55,12 +53,6 @@ namespace UnityEngine
 			Array result = Array.CreateInstance(type, found.Count);
 			for (int i = 0; i < found.Count; i++) result.SetValue(found[i], i);
 			return (Object[])result;
-		}
-
-		public static Object Instantiate(Object original)
-		{
-			GameObject g = original as GameObject ?? (original as Component)?.go;
-			return (object)g == null ? Instantiate(original, Vector3.zero, Quaternion.identity) : Instantiate(original, g.transform.position, g.transform.rotation);
 		}
 
 		// Clones the whole hierarchy of a GameObject (or of a Component's object, returning the copied component).

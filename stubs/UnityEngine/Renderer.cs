@@ -7,8 +7,6 @@ namespace UnityEngine
 	{
 		Material[] mats = new Material[0];
 
-		public bool enabled { get; set; } = true;
-
 		public Material sharedMaterial
 		{
 			get { return mats.Length > 0 ? mats[0] : null; }
@@ -17,12 +15,6 @@ namespace UnityEngine
 				mats = mats.Length > 0 ? (Material[])mats.Clone() : new Material[1];
 				mats[0] = value;
 			}
-		}
-
-		public Material[] sharedMaterials
-		{
-			get { return (Material[])mats.Clone(); }
-			set { mats = (Material[])value.Clone(); }
 		}
 
 		// As Unity: the first access gives this renderer its own copy (a renderer without material gets a new one).
@@ -34,7 +26,6 @@ namespace UnityEngine
 				Own();
 				return mats[0];
 			}
-			set { sharedMaterial = value; }
 		}
 
 		public Material[] materials
@@ -44,7 +35,6 @@ namespace UnityEngine
 				Own();
 				return (Material[])mats.Clone();
 			}
-			set { sharedMaterials = value; }
 		}
 
 		// A unit cube at the transform's position, scaled by its own and its parents' scales (rotation ignored).

@@ -18,7 +18,6 @@ namespace UnityEngine
 		public float angularDrag { get; set; } = 0.05f;
 		public Vector3 centerOfMass { get; set; }
 		public bool isKinematic { get; set; }
-		public bool useGravity { get; set; } = true; // kept only: nothing falls
 
 		Vector3 force, impulse;
 

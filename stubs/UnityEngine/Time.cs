@@ -3,30 +3,26 @@ namespace UnityEngine
 {
 	public sealed class Time
 	{
-		internal static double t, fixedT, realT;
+		internal static double t, fixedT;
 		internal static bool inFixed;
 		static float frameDelta = 1f / 60f;
 
 		public static float deltaTime { get { return inFixed ? fixedDeltaTime : frameDelta; } }
 		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static float time { get { return (float)(inFixed ? fixedT : t); } }
-		public static float fixedTime { get { return (float)fixedT; } }
 		public static float timeScale { get; set; } = 1f;
-		public static float unscaledDeltaTime { get { return 1f / 60f; } }
-		public static float realtimeSinceStartup { get { return (float)realT; } }
 		public static int frameCount { get; private set; }
 
 		internal static void Advance()
 		{
 			frameCount++;
-			realT += 1.0 / 60.0;
 			frameDelta = (float)(timeScale / 60.0);
 			t += timeScale / 60.0;
 		}
 
 		internal static void Reset()
 		{
-			t = fixedT = realT = 0;
+			t = fixedT = 0;
 			inFixed = false;
 			frameDelta = 1f / 60f;
 			fixedDeltaTime = 0.02f;

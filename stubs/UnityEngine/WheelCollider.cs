@@ -5,7 +5,6 @@ namespace UnityEngine
 	{
 		public float spring;
 		public float damper;
-		public float targetPosition;
 	}
 
 	// Kept as set; the plain physics has no tyre slip.
