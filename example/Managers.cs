@@ -12,7 +12,7 @@ public static class Managers
 		CreateAudioManager();
 	}
 
-	public static GameObject CreateGameManager()
+	public static void CreateGameManager()
 	{
 		GameObject go = new GameObject("Game Manager");
 		go.SetActive(false);
@@ -20,7 +20,6 @@ public static class Managers
 		gm.Tournaments.Add(Tournament("Woodland Tournament", 5));
 		gm.Tournaments.Add(Tournament("Championship Tournament", 7));
 		go.SetActive(true);
-		return go;
 	}
 
 	static GI_GameManager_Tournament Tournament(string name, int stages)
@@ -47,7 +46,7 @@ public static class Managers
 		{ "Stamp", 0.5f },
 	};
 
-	public static GameObject CreateAudioManager()
+	static void CreateAudioManager()
 	{
 		GameObject go = new GameObject("Audio Manager");
 		go.SetActive(false);
@@ -57,6 +56,5 @@ public static class Managers
 			am.Sounds.Add(new GI_SoundData { Name = s.Key, Clip = Assets.Clip(s.Key, s.Value), Volume = s.Key.StartsWith("Car Engine") ? 0.8f : 1.0f });
 		}
 		go.SetActive(true);
-		return go;
 	}
 }

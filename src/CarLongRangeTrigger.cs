@@ -1,12 +1,4 @@
-using UnityEngine;
-
-public class CarLongRangeTrigger : CarTriggerBase
+// The long range box reports its threats as any other side box does (its ColliderRegion is LongRange).
+public class CarLongRangeTrigger : CarBoxTrigger
 {
-	void OnTriggerStay(Collider other)
-	{
-		GameObject car;
-		GI_RaceDriverAIController ai = Driver<GI_RaceDriverAIController>(other, out car);
-		if (ai != null)
-			ai.RegisterThreat(ThreatRegion.LongRange, car, other, collider);
-	}
 }

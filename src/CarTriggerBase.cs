@@ -13,7 +13,7 @@ public abstract class CarTriggerBase : MonoBehaviour
 		car = null;
 		Transform myCar = transform.parent;
 		Rigidbody body = other.attachedRigidbody;
-		if (myCar == null || body == null || other.isTrigger || body.gameObject == myCar.gameObject || body.GetComponent<Car>() == null)
+		if (body == null || other.isTrigger || body.gameObject == myCar.gameObject || body.GetComponent<Car>() == null)
 			return null;
 		car = body.gameObject;
 		return myCar.GetComponent<T>();

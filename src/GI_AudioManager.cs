@@ -84,7 +84,7 @@ public class GI_AudioManager : MonoBehaviour
 
 	public int GetSoundDataID(string soundName)
 	{
-		return Sounds.FindIndex(s => s != null && s.Name == soundName);
+		return Sounds.FindIndex(s => s.Name == soundName);
 	}
 
 	public GI_SoundData GetSoundData(string soundName)
@@ -158,7 +158,7 @@ public class GI_AudioManager : MonoBehaviour
 	public int CreateAudioSource(GameObject target, string soundName, GI_AudioTrack track, float startVolume = 1.0f)
 	{
 		int soundID = GetSoundDataID(soundName);
-		if (target == null || soundID == -1 || !IsTrackEnabled(track))
+		if (soundID == -1 || !IsTrackEnabled(track))
 		{
 			return -1;
 		}
@@ -241,7 +241,7 @@ public class GI_AudioManager : MonoBehaviour
 	/// </summary>
 	public AudioSource Play(int soundID, Transform target, float volume, GI_AudioTrack track)
 	{
-		return target != null ? PlayAt(soundID, target.position, volume, track) : null;
+		return PlayAt(soundID, target.position, volume, track);
 	}
 
 	public AudioSource Play(string soundName, Vector3 position, float volume, GI_AudioTrack track)
@@ -251,7 +251,7 @@ public class GI_AudioManager : MonoBehaviour
 
 	private AudioSource PlayAt(int soundID, Vector3 position, float volume, GI_AudioTrack track)
 	{
-		if (soundID < 0 || soundID >= Sounds.Count || Sounds[soundID].Clip == null || !IsTrackEnabled(track))
+		if (soundID == -1 || !IsTrackEnabled(track))
 		{
 			return null;
 		}

@@ -23,7 +23,7 @@ public class GI_CameraWaypointAnimator : MonoBehaviour
 
 	void Update()
 	{
-		if (Target < 0 || Target >= Waypoints.Count)
+		if (Target >= Waypoints.Count)
 			return;
 
 		GI_CameraWaypointAnimator_Waypoint wp = Waypoints[Target];
@@ -64,7 +64,7 @@ public class GI_CameraWaypointAnimator : MonoBehaviour
 	// Jumps to the current target at once, reports it and heads for the next one.
 	public void AdvanceWaypoint()
 	{
-		if (Target < 0 || Target >= Waypoints.Count)
+		if (Target >= Waypoints.Count)
 			return;
 
 		Transform t = Waypoints[Target].Waypoint;

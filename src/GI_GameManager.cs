@@ -56,6 +56,11 @@ public class GI_GameManager : MonoBehaviour
 	}
 
 	#region Scene flow
+	public static bool IsCinematic()
+	{
+		return Instance != null && Instance.RaceType == GI_GameManager_RaceType.Cinematic;
+	}
+
 	public void ShowMainMenu()
 	{
 		LoadScene("Main Menu");
@@ -121,8 +126,7 @@ public class GI_GameManager : MonoBehaviour
 	#region Season
 	public GI_GameManager_Tournament GetCurrentTournament()
 	{
-		int index = Profile.CurrentTournament;
-		return index >= 0 && index < Tournaments.Count ? Tournaments[index] : null;
+		return Profile.CurrentTournament < Tournaments.Count ? Tournaments[Profile.CurrentTournament] : null;
 	}
 
 	/// <summary>
@@ -152,10 +156,6 @@ public class GI_GameManager : MonoBehaviour
 
 	public string GetRacePhotoString(GI_GameManager_Tournament tournament, int stageIndex)
 	{
-		if (tournament == null || stageIndex < 0 || stageIndex >= tournament.Stages.Count)
-		{
-			return null;
-		}
 		return tournament.Stages[stageIndex].RacePhotoName;
 	}
 
@@ -166,7 +166,7 @@ public class GI_GameManager : MonoBehaviour
 
 	public string GetTournamentName(int tournamentIndex)
 	{
-		return tournamentIndex >= 0 && tournamentIndex < Tournaments.Count ? Tournaments[tournamentIndex].Name : string.Empty;
+		return Tournaments[tournamentIndex].Name;
 	}
 
 	/// <summary>
@@ -183,15 +183,16 @@ public class GI_GameManager : MonoBehaviour
 	/// </summary>
 	public int GetCurrentTournamentPlacement(int stageIndex)
 	{
-		return stageIndex >= 0 && stageIndex < Profile.StagePlacings.Count ? Profile.StagePlacings[stageIndex] : 0;
+		return stageIndex < Profile.StagePlacings.Count ? Profile.StagePlacings[stageIndex] : 0;
 	}
 
 	/// <summary>
-	/// The season's placing; 0 until every tournament is finished.
+	/// The season's placing: the rounded mean of its tournament placings; 0 until every tournament is finished.
 	/// </summary>
 	public int GetCurrentSeasonalPlacement()
 	{
-		return Profile.SeasonPlacing;
+		List<int> placings = Profile.TournamentPlacings;
+		return placings.Count > 0 && placings.Count == Tournaments.Count ? MeanPlacing(placings) : 0;
 	}
 
 	/// <summary>
@@ -199,7 +200,7 @@ public class GI_GameManager : MonoBehaviour
 	/// </summary>
 	public int GetCurrentSeasonalPlacement(int tournamentIndex)
 	{
-		return tournamentIndex >= 0 && tournamentIndex < Profile.TournamentPlacings.Count ? Profile.TournamentPlacings[tournamentIndex] : -1;
+		return tournamentIndex < Profile.TournamentPlacings.Count ? Profile.TournamentPlacings[tournamentIndex] : -1;
 	}
 
 	public int GetCurrentSeasonalPlacementsCount()
@@ -230,7 +231,6 @@ public class GI_GameManager : MonoBehaviour
 			{
 				// The last season is over: this race starts a new one
 				p.TournamentPlacings.Clear();
-				p.SeasonPlacing = 0;
 			}
 			p.StagePlacings.Add(finalPosition);
 			if (p.StagePlacings.Count == GetCurrentStageCount())
@@ -241,9 +241,8 @@ public class GI_GameManager : MonoBehaviour
 				AddMedal(placing, ref p.GoldTournaments, ref p.SilverTournaments, ref p.BronzeTournaments);
 				if (p.TournamentPlacings.Count == Tournaments.Count)
 				{
-					p.SeasonPlacing = MeanPlacing(p.TournamentPlacings);
 					p.SeasonCount++;
-					AddMedal(p.SeasonPlacing, ref p.GoldSeasons, ref p.SilverSeasons, ref p.BronzeSeasons);
+					AddMedal(GetCurrentSeasonalPlacement(), ref p.GoldSeasons, ref p.SilverSeasons, ref p.BronzeSeasons);
 				}
 			}
 		}
@@ -317,7 +316,7 @@ public class GI_GameManager : MonoBehaviour
 	#region Controller settings
 	public int GetControllerThrottleMode()
 	{
-		return Mathf.Clamp(PlayerPrefs.GetInt("Throttle Mode", 0), 0, 2);
+		return PlayerPrefs.GetInt("Throttle Mode", 0);
 	}
 
 	public bool IsControllerWheel()
@@ -402,10 +401,6 @@ public class GI_GameManager : MonoBehaviour
 
 	public void SavePlayerProfile(bool logSave)
 	{
-		if (Profile.FileName == null)
-		{
-			return;
-		}
 		WriteProfile(Profile);
 		if (logSave)
 		{
@@ -418,10 +413,7 @@ public class GI_GameManager : MonoBehaviour
 	/// </summary>
 	public void DeletePlayerProfile()
 	{
-		if (Profile.FileName != null)
-		{
-			File.Delete(Path.Combine(ProfileDirectory, Profile.FileName));
-		}
+		File.Delete(Path.Combine(ProfileDirectory, Profile.FileName));
 		LoadMostRecentProfile();
 	}
 

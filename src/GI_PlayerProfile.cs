@@ -24,10 +24,8 @@ public class GI_PlayerProfile
 	public int RaceCount, GoldRaces, SilverRaces, BronzeRaces;
 
 	// Season progress: the tournament being played, the placing of each of its stages raced so far
-	// (so the next stage is StagePlacings.Count), each finished tournament's placing in season order,
-	// and the season's placing (0 until every tournament is finished).
+	// (so the next stage is StagePlacings.Count) and each finished tournament's placing in season order.
 	public int CurrentTournament;
 	public List<int> StagePlacings = new List<int>();
 	public List<int> TournamentPlacings = new List<int>();
-	public int SeasonPlacing;
 }

@@ -9,22 +9,10 @@ using System.Collections.Generic;
 /// </summary>
 public class GI_RaceCameraManager : MonoBehaviour
 {
-	private static GI_RaceCameraManager _Instance;
-	public static GI_RaceCameraManager Instance
-	{
-		get
-		{
-			if (_Instance == null)
-			{
-				_Instance = (GI_RaceCameraManager)FindObjectOfType(typeof(GI_RaceCameraManager));
-			}
-			return _Instance;
-		}
-	}
+	public static GI_RaceCameraManager Instance;
 
 	public float SwitchInterval = 8.0f;
-	public float ChaseDistance = 7.0f;
-	public float ChaseHeight = 2.5f;
+	private const float ChaseDistance = 7.0f, ChaseHeight = 2.5f;
 	// What the rear-view mirror draws: every renderer but the followed car's body models.
 	public List<Renderer> MirrorRenderers = new List<Renderer>();
 
@@ -34,24 +22,19 @@ public class GI_RaceCameraManager : MonoBehaviour
 
 	void Awake()
 	{
-		_Instance = this;
+		Instance = this;
 	}
 
 	void Start()
 	{
 		GameObject player = GameObject.FindGameObjectWithTag("eu");
-		Car car = (player != null && !IsCinematic()) ? player.GetComponent<Car>() : null;
+		Car car = (player != null && !GI_GameManager.IsCinematic()) ? player.GetComponent<Car>() : null;
 		SetTarget(car != null ? car : NextCar());
 	}
 
 	public void RegisterCameraChangeCallback(Action callback)
 	{
 		CameraChangeCallbacks.Add(callback);
-	}
-
-	private static bool IsCinematic()
-	{
-		return GI_GameManager.Instance != null && GI_GameManager.Instance.RaceType == GI_GameManager_RaceType.Cinematic;
 	}
 
 	// The car after the followed one among the active cars, wrapping round.
@@ -77,7 +60,7 @@ public class GI_RaceCameraManager : MonoBehaviour
 
 	void Update()
 	{
-		if (!IsCinematic())
+		if (!GI_GameManager.IsCinematic())
 		{
 			return;
 		}

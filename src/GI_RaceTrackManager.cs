@@ -30,9 +30,6 @@ public class GI_RaceTrackManager : MonoBehaviour
 	public float Prediction_SpeedRatio = 0.25f;
 	public float MinTrackPrediction = 8.0f;
 	public float MaxTrackPrediction = 30.0f;
-	public float GetReadyTime = 1.0f;
-	// Height above the race line at which ResetCar puts a car's origin; 0 stands it on the road, as the grid does.
-	public float ResetHeight = 0.0f;
 	public List<GI_RaceTrackManager_TrackSurfaceModifier> SurfaceModifiers = new List<GI_RaceTrackManager_TrackSurfaceModifier>();
 	public GI_RaceTrackManager_TimeOfDay TimeOfDay;
 	public GI_RaceTrackManager_Visibility Visibility;
@@ -136,30 +133,18 @@ public class GI_RaceTrackManager : MonoBehaviour
 
 		Weather = _Weather;
 
-		// The race GUI shows the player's driver; the player's car gets focus (the camera picks it in a cinematic)
+		// The race GUI shows the player's driver (the race camera gives the player's car focus)
 		RaceGUI = (GI_RaceGUIManager)FindObjectOfType(typeof(GI_RaceGUIManager));
-		if (Player != null)
+		if (Player != null && RaceGUI)
 		{
-			if (RaceGUI)
-			{
-				RaceGUI.SetActor(Player.Controller);
-				RaceGUI.SetGUILayout(true, true, true);
-			}
-			if (!IsCinematic())
-			{
-				Player.ObjectTransform.GetComponent<Car>().SetFocus(true);
-			}
+			RaceGUI.SetActor(Player.Controller);
+			RaceGUI.SetGUILayout(true, true, true);
 		}
 
 		bool startSequence = gameManager == null || gameManager.PlayStartSequence;
 		RaceStatus = startSequence ? GI_RaceTrackManager_RaceStatus.GetReady : GI_RaceTrackManager_RaceStatus.Racing;
 		StatusTimer = 0.0f;
 		UpdateStandings();
-	}
-
-	private bool IsCinematic()
-	{
-		return GI_GameManager.Instance != null && GI_GameManager.Instance.RaceType == GI_GameManager_RaceType.Cinematic;
 	}
 
 	void Update()
@@ -169,13 +154,14 @@ public class GI_RaceTrackManager : MonoBehaviour
 			return;
 		}
 
-		if (Input.GetButtonDown("Menu") && !IsCinematic())
+		if (Input.GetButtonDown("Menu") && !GI_GameManager.IsCinematic())
 		{
 			PauseRace(!Paused);
 		}
 
+		// 1 s to get ready, a 4 s countdown, then the race
 		StatusTimer += Time.deltaTime;
-		if (RaceStatus == GI_RaceTrackManager_RaceStatus.GetReady && StatusTimer >= GetReadyTime)
+		if (RaceStatus == GI_RaceTrackManager_RaceStatus.GetReady && StatusTimer >= 1.0f)
 		{
 			RaceStatus = GI_RaceTrackManager_RaceStatus.Countdown;
 			StatusTimer = 0.0f;
@@ -207,11 +193,7 @@ public class GI_RaceTrackManager : MonoBehaviour
 		bool[] taken = new bool[Competitors.Count + 1];
 		foreach (GI_RaceTrackManager_Competitor c in Competitors)
 		{
-			int target = c.Controller ? c.Controller.GetCurrentTarget() : -1;
-			if (target < 0 && c.ObjectTransform)
-			{
-				target = GetInterface(c.ObjectTransform.position);
-			}
+			int target = CurrentInterface(c);
 			if (target >= 0 && count > 1)
 			{
 				GI_RaceTrackManager_TrackInterface prev = TrackInterfaces[(target + count - 1) % count];
@@ -242,6 +224,13 @@ public class GI_RaceTrackManager : MonoBehaviour
 			}
 			c.CurrentPosition = place++;
 		}
+	}
+
+	// The interface the competitor's driver heads for, or, when it has none, the one its car is in.
+	private int CurrentInterface(GI_RaceTrackManager_Competitor c)
+	{
+		int target = c.Controller.GetCurrentTarget();
+		return target >= 0 ? target : GetInterface(c.ObjectTransform.position);
 	}
 
 	public GI_RaceTrackManager_RaceStatus GetRaceStatus()
@@ -340,7 +329,7 @@ public class GI_RaceTrackManager : MonoBehaviour
 		}
 
 		c.FinalPosition = NextFinishPosition++;
-		if (c == Player && GI_GameManager.Instance != null && !IsCinematic())
+		if (c == Player && GI_GameManager.Instance != null && !GI_GameManager.IsCinematic())
 		{
 			GI_GameManager.Instance.SetRaceResult(c.FinalPosition);
 		}
@@ -511,11 +500,7 @@ public class GI_RaceTrackManager : MonoBehaviour
 	{
 		GI_RaceTrackManager_Competitor c = Competitors[competitorID];
 		int count = TrackInterfaces.Count;
-		int target = c.Controller.GetCurrentTarget();
-		if (target < 0)
-		{
-			target = GetInterface(c.ObjectTransform.position);
-		}
+		int target = CurrentInterface(c);
 		if (target < 0 || count < 2)
 		{
 			return;
@@ -524,7 +509,7 @@ public class GI_RaceTrackManager : MonoBehaviour
 		int raceLine = c.Controller.GetCurrentRaceLine();
 		Vector3 from = TrackInterfaces[(target + count - 1) % count].GetMatchingRaceLineNode(raceLine).Position;
 		Vector3 to = TrackInterfaces[target].GetMatchingRaceLineNode(raceLine).Position;
-		c.ObjectTransform.position = Vector3.Lerp(from, to, 0.5f) + Vector3.up * ResetHeight;
+		c.ObjectTransform.position = Vector3.Lerp(from, to, 0.5f);
 		c.ObjectTransform.rotation = Quaternion.LookRotation(Flat(to - from));
 
 		Rigidbody body = c.ObjectTransform.GetComponent<Rigidbody>();

@@ -19,8 +19,8 @@ public static class QuickRaceScene
 
 		Material next = Assets.Material("Next Button", Assets.Texture("Next Arrow", 64, 64));
 		Material prev = Assets.Material("Prev Button", Assets.Texture("Prev Arrow", 64, 64));
-		GameObject nextButton = Parts.Quad("Next Button", new Vector3(100, -60, 140), new Vector3(20, 12, 1), next, ct, true);
-		GameObject prevButton = Parts.Quad("Prev Button", new Vector3(-100, -60, 140), new Vector3(20, 12, 1), prev, ct, true);
+		Parts.Quad("Next Button", new Vector3(100, -60, 140), new Vector3(20, 12, 1), next, ct, true);
+		Parts.Quad("Prev Button", new Vector3(-100, -60, 140), new Vector3(20, 12, 1), prev, ct, true);
 
 		GI_SceneManager_QuickRace qr = Parts.Obj("Scene Manager", Vector3.zero).AddComponent<GI_SceneManager_QuickRace>();
 		qr.PhotoSpacing = new Vector3(-57.5f, 0, 0);
@@ -31,8 +31,6 @@ public static class QuickRaceScene
 		qr.CameraTransform = ct;
 		qr.ShowingRacesText = Parts.Text("Showing Races Text", "", new Vector3(0, 60, 140), ct);
 		qr.SelectARaceText = Parts.Text("Select A Race Text", "Select a Race", new Vector3(0, 48, 140), ct);
-		qr.NextButtonObject = nextButton;
-		qr.PrevButtonObject = prevButton;
 		qr.NextButtonMaterial = next;
 		qr.PrevButtonMaterial = prev;
 		qr.Curve = Parts.Ease();

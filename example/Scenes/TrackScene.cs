@@ -23,7 +23,6 @@ public static class TrackScene
 			Parts.Obj("Scene Manager", Vector3.zero).AddComponent<GI_SceneManager_Woodland_MainMenu>();
 
 		GI_RaceTrackManager tm = Parts.Obj("Track Manager", Vector3.zero).AddComponent<GI_RaceTrackManager>();
-		tm.TotalLaps = 3;
 		// Drivers aim this far ahead along their line (mph x ratio, in metres); further, they cut the bends.
 		tm.Prediction_SpeedRatio = 0.15f;
 		tm.MaxTrackPrediction = 20;

@@ -19,11 +19,8 @@ public static class TrophyScenes
 		float[] speeds = { 0.5f, 0.5f, 0.5f, 0.08f, 0.25f, 0.25f, 0.25f };
 		for (int i = 0; i < points.Length; i++)
 		{
-			GI_CameraWaypointAnimator_Waypoint wp = new GI_CameraWaypointAnimator_Waypoint();
-			wp.Waypoint = Parts.Obj("Waypoint " + i, points[i], path).transform;
-			wp.MoveSpeed = speeds[i];
-			wp.Curve = Parts.Ease();
-			cwa.Waypoints.Add(wp);
+			cwa.AddWaypoint(Parts.Obj("Waypoint " + i, points[i], path).transform, speeds[i]);
+			cwa.Waypoints[i].Curve = Parts.Ease();
 		}
 
 		for (int i = 0; i < 5; i++)
@@ -64,10 +61,7 @@ public static class TrophyScenes
 		GI_CameraWaypointAnimator cwa = cam.gameObject.AddComponent<GI_CameraWaypointAnimator>();
 		GI_SceneManager_TrophyRoom tr = cam.gameObject.AddComponent<GI_SceneManager_TrophyRoom>();
 
-		GI_CameraWaypointAnimator_Waypoint entrance = new GI_CameraWaypointAnimator_Waypoint();
-		entrance.Waypoint = Parts.Obj("Entrance Waypoint", new Vector3(0, 10, -40)).transform;
-		entrance.MoveSpeed = 0.3f;
-		cwa.Waypoints.Add(entrance);
+		cwa.AddWaypoint(Parts.Obj("Entrance Waypoint", new Vector3(0, 10, -40)).transform, 0.3f);
 
 		tr.SeasonStatus = Parts.Text("Season Status", "", new Vector3(0, 30, 0));
 		GameObject master = Pillar("Master Pillar", false);
