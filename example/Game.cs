@@ -16,7 +16,9 @@ public static class Game
 		Engine.RegisterScene("Default", MenuScenes.BuildDefault);
 		Engine.RegisterScene("Tournament Winner", TrophyScenes.BuildTournamentWinner);
 		Engine.RegisterScene("Trophy Room", TrophyScenes.BuildTrophyRoom);
-		Engine.RegisterScene("belis4", TrackScene.BuildRace); Engine.RegisterScene("Main Menu", TrackScene.BuildMainMenu); Engine.RegisterScene("belis4 keyboard", TrackScene.BuildKeyboardRace);
+		Engine.RegisterScene("belis4", TrackScene.BuildRace);
+		Engine.RegisterScene("belis4 keyboard", TrackScene.BuildKeyboardRace);
+		Engine.RegisterScene("Main Menu", TrackScene.BuildMainMenu);
 		Managers.Place();
 		CarFactory.AddPlayerCars(GI_GameManager.Instance);
 		Application.LoadLevel(firstScene);
