@@ -43,7 +43,7 @@ public static class Managers
 		{ "Small Crash 1", 0.8f }, { "Small Crash 2", 0.8f }, { "Small Crash 3", 0.8f },
 		{ "Kerb Hit 1", 0.4f }, { "Kerb Hit 2", 0.4f }, { "Kerb Hit 3", 0.4f }, { "Kerb Hit 4", 0.4f },
 		{ "Race Countdown 0", 1 }, { "Race Countdown 1", 1 }, { "Race Countdown 2", 1 }, { "Race Countdown 3", 1 },
-		{ "Stamp", 0.5f },
+		{ "Stamp", 0.5f }, { "Woodland Ambience", 30 },
 	};
 
 	static void CreateAudioManager()

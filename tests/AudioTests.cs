@@ -85,6 +85,16 @@ public class AudioTests
 	}
 
 	[Fact]
+	public void TheTracksSceneSoundLoopsOnTheSceneTrack()
+	{
+		Play.Start("belis4");
+		Assert.Contains("Birdsong: Woodland Ambience volume 1 pitch 1", Play.Do("audio"));
+		Assert.True(GameObject.Find("Birdsong").GetComponent<AudioSource>().loop);
+		Audio.SetTrackVolume(GI_AudioTrack.Scene, 0.5f);
+		Assert.Contains("Birdsong: Woodland Ambience volume 0.5 pitch 1", Play.Do("audio"));
+	}
+
+	[Fact]
 	public void TheFocusedCarsEngineDropsInPitchAsItChangesUp()
 	{
 		Play.Start("belis4");

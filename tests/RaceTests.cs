@@ -132,7 +132,7 @@ public class RaceTests
 	}
 
 	[Fact]
-	public void TheGridHoldsTheFieldTheRunOffBrakesAndTrafficKeepsUpItsSpeed()
+	public void TheGridHoldsTheFieldTheCornerZoneBrakesAndTrafficKeepsUpItsSpeed()
 	{
 		Race("belis4", 305);
 		Assert.All(Object.FindObjectsOfType(typeof(GI_RaceDriverAIController)).Cast<GI_RaceDriverAIController>(),
@@ -159,6 +159,20 @@ public class RaceTests
 		Assert.Equal(90, Player.transform.eulerAngles.y, 1);
 		Play.Do("axis Keyboard Steering -1", "run 30");
 		Assert.True(Player.transform.eulerAngles.y < 85);
+	}
+
+	[Fact]
+	public void ACarsSmoothedBodyStandsOnItsCarAndLagsItThroughATurn()
+	{
+		// Andrei turns left into the first corner.
+		Race("belis4", 840);
+		Transform car = GameObject.Find("Andrei").transform;
+		Transform body = car.GetComponent<Car>().FrontBodyModels[0].transform.parent.parent;
+		float before = car.eulerAngles.y;
+		Play.Do("run 10");
+		Assert.Null(body.parent);
+		Assert.Equal(car.position, body.position);
+		Assert.InRange(body.eulerAngles.y, car.eulerAngles.y + 0.5f, before - 0.5f);
 	}
 
 	[Fact]

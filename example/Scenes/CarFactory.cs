@@ -1,13 +1,14 @@
 using UnityEngine;
 
 // A complete car as its prefab would hold it. The root (layer "Car") carries Rigidbody, Car, the driver, SoundController
-// and CrashController; the solid body collider sits on a child with the damage and light models; four wheels face
-// the car's way with a tyre child each (its scale.y is the wheel's diameter).
+// and CrashController; the solid body collider sits on a child; the damage and light models hang under a visual body
+// that, in a race, detaches and follows the car with a smoothed rotation; four wheels face the car's way with a tyre
+// child each (its scale.y is the wheel's diameter).
 public static class CarFactory
 {
 	const float WheelRadius = 0.35f;
 
-	public static GameObject Build(string name, Vector3 position, Quaternion rotation, Color paint, bool keyboard = false)
+	public static GameObject Build(string name, Vector3 position, Quaternion rotation, Color paint, bool keyboard = false, bool smoothBody = true)
 	{
 		int carLayer = LayerMask.NameToLayer("Car");
 		GameObject root = new GameObject(name);
@@ -21,14 +22,18 @@ public static class CarFactory
 		GameObject body = Part("Body", root.transform, new Vector3(0, 0.9f, 0), Vector3.one, null);
 		body.layer = carLayer;
 		body.AddComponent<BoxCollider>().size = new Vector3(1.8f, 1.0f, 4.4f);
+		GameObject visual = Part("Visual Body", root.transform, Vector3.zero, Vector3.one, null);
+		if (smoothBody)
+			visual.AddComponent<GI_CarBodySmoothTransform>().Target = root.transform;
+		Transform shell = Part("Shell", visual.transform, body.transform.localPosition, Vector3.one, null).transform;
 		Material paintMaterial = Assets.Material(name + " Paint");
 		paintMaterial.color = paint;
-		car.FrontBodyModels = Models("Front", body.transform, new Vector3(0, 0, 1.5f), new Vector3(1.8f, 0.8f, 1.4f), paintMaterial);
-		car.RearBodyModels = Models("Rear", body.transform, new Vector3(0, 0, -1.5f), new Vector3(1.8f, 0.8f, 1.4f), paintMaterial);
-		car.LeftDoorModels = Models("Left Door", body.transform, new Vector3(-0.85f, 0, 0), new Vector3(0.1f, 0.8f, 1.6f), paintMaterial);
-		car.RightDoorModels = Models("Right Door", body.transform, new Vector3(0.85f, 0, 0), new Vector3(0.1f, 0.8f, 1.6f), paintMaterial);
-		car.FrontLightModels = Models("Head Lights", body.transform, new Vector3(0, 0, 2.2f), new Vector3(1.6f, 0.2f, 0.05f), Assets.Material("Head Light Glass"));
-		car.RearLightModels = Models("Rear Lights", body.transform, new Vector3(0, 0.1f, -2.2f), new Vector3(1.6f, 0.2f, 0.05f), Assets.Material("Rear Light Glass"));
+		car.FrontBodyModels = Models("Front", shell, new Vector3(0, 0, 1.5f), new Vector3(1.8f, 0.8f, 1.4f), paintMaterial);
+		car.RearBodyModels = Models("Rear", shell, new Vector3(0, 0, -1.5f), new Vector3(1.8f, 0.8f, 1.4f), paintMaterial);
+		car.LeftDoorModels = Models("Left Door", shell, new Vector3(-0.85f, 0, 0), new Vector3(0.1f, 0.8f, 1.6f), paintMaterial);
+		car.RightDoorModels = Models("Right Door", shell, new Vector3(0.85f, 0, 0), new Vector3(0.1f, 0.8f, 1.6f), paintMaterial);
+		car.FrontLightModels = Models("Head Lights", shell, new Vector3(0, 0, 2.2f), new Vector3(1.6f, 0.2f, 0.05f), Assets.Material("Head Light Glass"));
+		car.RearLightModels = Models("Rear Lights", shell, new Vector3(0, 0.1f, -2.2f), new Vector3(1.6f, 0.2f, 0.05f), Assets.Material("Rear Light Glass"));
 		car.centerOfMass = Part("Center Of Mass", root.transform, new Vector3(0, 0.3f, 0), Vector3.one, null).transform;
 
 		// Rear wheels hang from a mount at their place, as Car moves a wheel within its parent.
@@ -71,10 +76,11 @@ public static class CarFactory
 		return root;
 	}
 
-	// A prefab (its scripts wake only in the copies Instantiate makes).
+	// A prefab (its scripts wake only in the copies Instantiate makes). The profile screen's podium shows it standing
+	// and destroys it on every change, which would leave a detached body behind, so its body stays on the car.
 	public static GameObject Prefab(string name, Color paint)
 	{
-		return Engine.Prefab(() => Build(name, Vector3.zero, Quaternion.identity, paint));
+		return Engine.Prefab(() => Build(name, Vector3.zero, Quaternion.identity, paint, false, false));
 	}
 
 	// The player cars the profile screen offers.

@@ -139,8 +139,8 @@ public static class TrackScene
 	}
 
 	// The grid: a single file on the middle line in the last section before the line; the player starts last.
-	// Zones: the grid zone over the start, a hand-brake zone on the run-off of the first corner, a traffic zone on
-	// the north straight.
+	// Zones: the grid zone over the start, a timed traffic zone after it for the first lap, a hand-brake zone on the
+	// middle line (0.6 of the road out in corners) at the first corner's apex, a traffic zone on the north straight.
 	static void AddGrid(GI_RaceTrackManager tm, bool keyboard)
 	{
 		string[] names = { "Andrei", "Bianca", "Codrin", "Player" };
@@ -158,14 +158,16 @@ public static class TrackScene
 		}
 
 		Block("Starting Grid Zone", "Default", new Vector3(5, 1, -zs), new Vector3(80, 2, W), null, true).AddComponent<StartingGridController>();
-		Vector3 corner = new Vector3(Lx / 2, 0, -Lz / 2) + new Vector3(1, 0, -1).normalized * (R + W / 2 + 3.5f);
+		Block("Timed Traffic Zone", "Default", new Vector3(60, 1, -zs), new Vector3(30, 2, W), null, true).AddComponent<TimedTrafficDiffuseZone>();
+		Vector3 corner = new Vector3(Lx / 2, 0, -Lz / 2) + new Vector3(1, 0, -1).normalized * (R - W / 2 + 0.6f * W);
 		Block("Hand Brake Zone", "Default", corner + Vector3.up, new Vector3(3, 2, 3), null, true).AddComponent<HandBrakeZone>();
 		Block("Traffic Zone", "Default", new Vector3(0, 1, zs), new Vector3(30, 2, W), null, true).AddComponent<TrafficDiffuseZone>();
 	}
 
-	// Lamps and a neon sign by the start, trees in the infield.
+	// Lamps and a neon sign by the start, trees and birdsong in the infield.
 	static void AddScenery()
 	{
+		Parts.Obj("Birdsong", new Vector3(0, 4, 0)).AddComponent<SceneSound>().SoundName = "Woodland Ambience";
 		float oz = Lz / 2 + R + W / 2 + Verge;
 		Material lamp = Assets.Material("Lamp", Assets.Texture("Lamp"));
 		for (int i = 0; i < 4; i++)
