@@ -10,6 +10,8 @@ public static class TrackScene
 	const float Lx = 160, Lz = 60, R = 60, W = 20, Verge = 3;
 	const float StraightSpeed = 110, CornerSpeed = 80;
 	static readonly float[] RaceLines = { 0.2f, 0.5f, 0.8f };
+	// How far out (a share of the road) the lines move in corners.
+	const float CornerShift = 0.1f;
 
 	public static void BuildRace() { Build(false, false); }
 	public static void BuildMainMenu() { Build(true, false); }
@@ -95,7 +97,7 @@ public static class TrackScene
 			for (int l = 0; l < RaceLines.Length; l++)
 			{
 				ti.AddRaceLineNode(null);
-				ti.RecalculateRaceLineNode(l, RaceLines[l] + (corners[i] ? 0.1f : 0));
+				ti.RecalculateRaceLineNode(l, RaceLines[l] + (corners[i] ? CornerShift : 0));
 				ti.RaceLineNodes[l].Speed = slow ? CornerSpeed : StraightSpeed;
 			}
 			tm.TrackInterfaces.Add(ti);
@@ -140,7 +142,7 @@ public static class TrackScene
 
 	// The grid: a single file on the middle line in the last section before the line; the player starts last.
 	// Zones: the grid zone over the start, a timed traffic zone after it for the first lap, a hand-brake zone on the
-	// middle line (0.6 of the road out in corners) at the first corner's apex, a traffic zone on the north straight.
+	// middle line at the first corner's apex, a traffic zone on the north straight.
 	static void AddGrid(GI_RaceTrackManager tm, bool keyboard)
 	{
 		string[] names = { "Andrei", "Bianca", "Codrin", "Player" };
@@ -159,7 +161,7 @@ public static class TrackScene
 
 		Block("Starting Grid Zone", "Default", new Vector3(5, 1, -zs), new Vector3(80, 2, W), null, true).AddComponent<StartingGridController>();
 		Block("Timed Traffic Zone", "Default", new Vector3(60, 1, -zs), new Vector3(30, 2, W), null, true).AddComponent<TimedTrafficDiffuseZone>();
-		Vector3 corner = new Vector3(Lx / 2, 0, -Lz / 2) + new Vector3(1, 0, -1).normalized * (R - W / 2 + 0.6f * W);
+		Vector3 corner = new Vector3(Lx / 2, 0, -Lz / 2) + new Vector3(1, 0, -1).normalized * (R - W / 2 + (RaceLines[1] + CornerShift) * W);
 		Block("Hand Brake Zone", "Default", corner + Vector3.up, new Vector3(3, 2, 3), null, true).AddComponent<HandBrakeZone>();
 		Block("Traffic Zone", "Default", new Vector3(0, 1, zs), new Vector3(30, 2, W), null, true).AddComponent<TrafficDiffuseZone>();
 	}
