@@ -121,7 +121,7 @@ public class GI_SceneManager_TournamentWinner : MonoBehaviour {
 		int photoIndex = CorkBoardSide * MaxPhotosAtOnce;
 		
 		// With fewer photo objects than a full face, that face is left untouched.
-		if(photoIndex >= Photographs.Count) {
+		if(photoIndex + MaxPhotosAtOnce > Photographs.Count) {
 			return;
 		}
 		

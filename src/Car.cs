@@ -489,7 +489,7 @@ public class Car : MonoBehaviour
         {
             RearDamageIndex++;
             //The light models do not adhere to the same rules body models do
-            if (RearDamageIndex < 2)
+            if (RearDamageIndex < 2 && RearDamageIndex < RearLightModels.Length && RearLightModels[RearDamageIndex] != null && RearLightModels[RearDamageIndex].renderer)
             {
                 BrakeLightsMaterial = RearLightModels[RearDamageIndex].renderer.materials[0];
 
@@ -776,6 +776,8 @@ public class Car : MonoBehaviour
 
         foreach (Wheel w in wheels)
         {
+            if (handbrake && w.rearWheel)
+                continue; //Keep the handbrake torque UpdateFriction set
             // Zero throttle counts as positive. Coasting forward releases the brakes, while
             // rolling backward with no throttle gets engine braking alone. Example: throttle -0.5
             // at 3000 rpm gives 1000 * 0.5 + 0.54 * 3000 / 60 = 527.

@@ -71,7 +71,7 @@ public class CrashController : MonoBehaviour
 		// Road contacts are skipped so driving over banked road does not count as a crash.
 		if ((enabled) && (collInfo.contacts.Length > 0) && (collInfo.gameObject.layer != RoadLayer)) //avoid bank issues
 		{
-			if ((collInfo.gameObject.layer == KerbLayer) && (MyCar.HasFocus())) //only player kerbs
+			if ((collInfo.gameObject.layer == KerbLayer) && (MyCar.HasFocus()) && (MySoundController != null)) //only player kerbs
 			{
 				StartCoroutine(MySoundController.PlayKerbHit());
 			}else if ((collInfo.gameObject.layer == BarrierLayer) || (collInfo.gameObject.layer == CarLayer))
@@ -97,7 +97,7 @@ public class CrashController : MonoBehaviour
 				
 				float forwardDot = Vector3.Dot(-up, MyTransform.forward);
 				// 0° means the surface is dead ahead, 180° dead behind.
-				float collisionAngle = Mathf.Acos(forwardDot) * Mathf.Rad2Deg;
+				float collisionAngle = Mathf.Acos(Mathf.Clamp(forwardDot, -1, 1)) * Mathf.Rad2Deg;
 				
 				if (collisionAngle < 60)
 				{
@@ -208,7 +208,7 @@ public class CrashController : MonoBehaviour
 					if (collInfo.gameObject.layer == BarrierLayer)
 					{
 						//wall
-						sideswipeDamage = forwardSpeed/2 * SpeedDamageRatio;
+						sideswipeDamage = sideSpeed/2 * SpeedDamageRatio;
 						
 						MyCar.Stall(0.5f);
 					}else if (collInfo.gameObject.layer == CarLayer)
@@ -284,7 +284,7 @@ public class CrashController : MonoBehaviour
 				float stallFactor = speed/200 * 0.33f + 0.1f;
 				
 				float forwardDot = Vector3.Dot(-up, MyTransform.forward);
-				float collisionAngle = Mathf.Acos(forwardDot) * Mathf.Rad2Deg;
+				float collisionAngle = Mathf.Acos(Mathf.Clamp(forwardDot, -1, 1)) * Mathf.Rad2Deg;
 				
 				// The inclusive bounds match the side zone left by OnCollisionEnter.
 				if ((collisionAngle >= 60) && (collisionAngle <= 120))

@@ -503,8 +503,9 @@ public class GI_RaceGUIManager : MonoBehaviour
 				CurrentMessage = null;
 			}
 		}
-		// The timer advances on every OnGUI call, not once per frame.
-		MessageTimer += Time.deltaTime;
+		// OnGUI runs for several events a frame; the timer advances on the repaint alone.
+		if(Event.current.type == EventType.Repaint)
+			MessageTimer += Time.deltaTime;
 		// The next queued message is taken only when none is showing.
 		if(CurrentMessage == null && Messages.Count > 0)
 		{
@@ -674,13 +675,11 @@ public class GI_RaceGUIManager : MonoBehaviour
 			GUI.DrawTextureWithTexCoords(BrakingLight_ScreenRect_MED, SpeedoGaugesMED, BrakingLight_TexRect_GREEN);
 		}
 		
-		// The steering thresholds at this resolution are 65 and 85, unlike the 30 and 75 used
-		// elsewhere.
-		if(steeringHP < 65.0f)
+		if(steeringHP < 30.0f)
 		{
 			GUI.DrawTextureWithTexCoords(SteeringLight_ScreenRect_MED, SpeedoGaugesMED, SteeringLight_TexRect_RED);
 		}
-		else if(steeringHP < 85.0f)
+		else if(steeringHP < 75.0f)
 		{
 			GUI.DrawTextureWithTexCoords(SteeringLight_ScreenRect_MED, SpeedoGaugesMED, SteeringLight_TexRect_AMBER);
 		}

@@ -25,10 +25,8 @@ public class GI_SceneManager_ControllerWarning : MonoBehaviour {
 	
 	private IEnumerator ShowMessage() {
 	
-		// With both times at zero, every loop exits at once and the selection screen opens on the
-		// first frame. The loop conditions also keep timer/fadeTime from being evaluated.
-		const float fadeTime = 0;
-		const float displayTime = 0;
+		const float fadeTime = 1;
+		const float displayTime = 5;
 		
 		float timer = 0;
 

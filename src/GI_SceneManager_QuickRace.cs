@@ -303,6 +303,8 @@ public class GI_SceneManager_QuickRace : MonoBehaviour {
 	/// </summary>
 	private IEnumerator LoadQuickRace(GameObject targetObject) {
 	
+		// Set before the fly-in, so Update starts nothing else meanwhile.
+		Loading = true;
 		const float period = 1;
 		float timer = 0;
 		
@@ -378,8 +380,6 @@ public class GI_SceneManager_QuickRace : MonoBehaviour {
 			} // end if
 		} // end if
 		
-		// Setting this before the load stops Update from starting anything else meanwhile.
-		Loading = true;
 		Application.LoadLevel("belis4");
 		
 	} // end LoadQuickRace

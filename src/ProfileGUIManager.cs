@@ -598,6 +598,7 @@ public class GI_ProfileGUIManager : MonoBehaviour
 
 			if(this.LastButtonPressed == "Back")
 			{
+				this.LastButtonPressed = string.Empty;
 				this.GameManager.SavePlayerProfile(false);
 				this.GameManager.GoBack();				
 			}

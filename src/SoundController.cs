@@ -45,9 +45,9 @@ public class SoundController : MonoBehaviour {
 		AudioManager = GI_AudioManager.Instance; 
 		car = transform.GetComponent<Car>();
 
-		// With no manager or with Track1 disabled, nothing is loaded. Every play method checks the
-		// same condition, so the empty lists are never indexed.
-		if ((AudioManager != null) && (AudioManager.IsTrackEnabled(GI_AudioTrack.Track1)))
+		// The sound lists are filled even while Track1 is disabled, since it may be enabled later;
+		// the manager creates no source on a disabled track.
+		if (AudioManager != null)
 		{
 		
 			int crash1 = AudioManager.GetSoundDataID("Big Crash 1");

@@ -21,11 +21,20 @@ public class GameManagerTests
 
 	static string Text(string name) { return GameObject.Find(name).GetComponent<TextMesh>().text; }
 
+	static float WarningFade() { return GameObject.Find("Scene Manager").GetComponent<GI_SceneManager_ControllerWarning>().FadeOutMaterial.GetColor("_Color").a; }
+
 	[Fact]
-	public void ControllerWarningOpensQuickRaceSelection()
+	public void ControllerWarningFadesInHoldsUntilAKeyFadesOutAndOpensQuickRaceSelection()
 	{
 		Play.Start("Default");
-		Play.Do("load Controller Warning", "run 2");
+		Play.Do("load Controller Warning", "run 30");
+		Assert.InRange(WarningFade(), 0.3f, 0.7f);
+		Play.Do("run 120");
+		Assert.Equal(0, WarningFade());
+		Play.Do("key", "run 30");
+		Assert.InRange(WarningFade(), 0.3f, 0.7f);
+		Assert.Equal("Controller Warning", Application.loadedLevelName);
+		Play.Do("run 40");
 		Assert.Equal("Quick Race", Application.loadedLevelName);
 		Assert.True(GM.RenderRaceGUI && GM.PlayStartSequence);
 		Assert.Equal(GI_GameManager_RaceType.QuickRace, GM.RaceType);
@@ -44,7 +53,13 @@ public class GameManagerTests
 		ClickOn("2");
 		Play.Do("run 40");
 		ClickOn("2");
-		Play.Do("run 70");
+		// A click on a paging button during the fly-in pages nothing.
+		Play.Do("run 20");
+		Vector3 camera = Camera.main.transform.position;
+		ClickOn("Next Button");
+		Play.Do("run 20");
+		Assert.Equal(camera, Camera.main.transform.position);
+		Play.Do("run 30");
 		Assert.Equal(2, GI_SceneManager_QuickRace.selectedRace);
 		Assert.Equal("belis4", Application.loadedLevelName);
 	}

@@ -96,13 +96,24 @@ public class RaceTests
 	[Fact]
 	public void ACarSteeredIntoABarrierLosesHealthAndThrowsSparks()
 	{
-		Race("belis4 keyboard", 300);
+		// The cars start while their sound track is off; it is on again by the crash.
+		Random.seed = 1;
+		Play.Start("Default");
+		GI_AudioManager.Instance.SetTrackEnabled(GI_AudioTrack.Track1, false);
+		Play.Do("load belis4 keyboard", "run 299");
+		GI_AudioManager.Instance.SetTrackEnabled(GI_AudioTrack.Track1, true);
 		Play.Do("axis Keyboard Throttle 1", "axis Keyboard Steering 1", "run 300");
+		Car car = Player.GetComponent<Car>();
 		float steering, engine, braking;
-		Player.GetComponent<Car>().GetHealth(out steering, out engine, out braking);
+		car.GetHealth(out steering, out engine, out braking);
 		Assert.True(Player.transform.position.z < -99, "at the south barrier");
 		Assert.True(engine < 100 && braking < 100);
+		Assert.True(car.FrontBodyModels[1].activeSelf);
 		Assert.True(GameObject.Find("Crash Particles").GetComponent<ParticleEmitter>().EmittedCount > 0);
+		// A car with a single rear light model still takes rear damage.
+		car.RearLightModels = new[] { car.RearLightModels[0] };
+		car.ApplyRearBodyDamage();
+		Assert.True(car.RearBodyModels[1].activeSelf);
 	}
 
 	[Fact]
@@ -157,7 +168,12 @@ public class RaceTests
 		Play.Do("run 70");
 		Assert.True(Player.transform.position.x > start.x + 1);
 		Assert.Equal(90, Player.transform.eulerAngles.y, 1);
-		Play.Do("axis Keyboard Steering -1", "run 30");
+		// Off the throttle on the handbrake, the locked rear wheels hold back the car that the easing throttle would
+		// still speed up.
+		float mph = Player.GetComponent<Car>().GetCurrentMPH();
+		Play.Do("axis Keyboard Throttle 0", "hold Keyboard Handbrake", "run 20");
+		Assert.True(Player.GetComponent<Car>().GetCurrentMPH() < mph);
+		Play.Do("release Keyboard Handbrake", "axis Keyboard Throttle 1", "axis Keyboard Steering -1", "run 30");
 		Assert.True(Player.transform.eulerAngles.y < 85);
 	}
 

@@ -212,6 +212,15 @@ namespace UnityEngine
 		public static void EndScrollView() { Pop(); }
 	}
 
+	public enum EventType { Repaint }
+
+	// The stand-in's one OnGUI pass a frame both draws and takes clicks; its event counts as the repaint.
+	public class Event
+	{
+		public static Event current = new Event();
+		public EventType type = EventType.Repaint;
+	}
+
 	public class GUIUtility
 	{
 		// As Unity: the pivot is in the current group's coordinates; the rotation is applied after the old matrix.

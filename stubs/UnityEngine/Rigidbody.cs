@@ -60,7 +60,8 @@ namespace UnityEngine
 			SetRpm(wheels);
 		}
 
-		// Grounded wheels push (motorTorque/radius) and brake (brakeTorque/radius, never reversing) along the heading;
+		// Grounded wheels push (motorTorque/radius) and brake (brakeTorque/radius, never reversing; a locked wheel slides,
+		// so no harder than its share of the car's weight grips at 1 g) along the heading;
 		// grounded front wheels (largest z along the heading) turn it by speed*tan(steer)/wheelbase; velocity keeps
 		// only its forward component, so height is kept.
 		void Drive(float dt, float m, List<WheelCollider> wheels)
@@ -76,7 +77,7 @@ namespace UnityEngine
 				if (w.isGrounded && w.radius > 0f)
 				{
 					push += w.motorTorque / w.radius;
-					brake += Mathf.Abs(w.brakeTorque) / w.radius;
+					brake += Mathf.Min(Mathf.Abs(w.brakeTorque) / w.radius, m * 9.81f / wheels.Count);
 				}
 			}
 			speed += push / m * dt;
