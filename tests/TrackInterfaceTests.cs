@@ -12,6 +12,7 @@ public class TrackInterfaceTests
 	public void RaceLinesStopAtFiveAndSitAcrossTheTrack()
 	{
 		var ti = Interface();
+		Assert.Equal(new Vector3(-5, 0, 0), ti.LeftWallNode);
 		for(int i = 0; i < 7; i++)
 			ti.AddRaceLineNode(null);
 		Assert.Equal(5, ti.RaceLineNodes.Count);
