@@ -383,9 +383,9 @@ public class GI_SceneManager_TrophyRoom : MonoBehaviour {
 			default:
 				overlay = MasterPillar.transform.Find ("Certificate");
 				if(overlay != null) {
-					Transform certificate = overlay.Find ("Dynamic Text");
-					if(certificate != null) {
-						TextMesh tm = certificate.GetComponent <TextMesh> ();
+					Transform certificateText = overlay.Find ("Dynamic Text");
+					if(certificateText != null) {
+						TextMesh tm = certificateText.GetComponent <TextMesh> ();
 						if(tm != null) {
 							tm.text = GameManager.GetPlayerName ();
 							overlay.gameObject.SetActive (true);
@@ -399,19 +399,19 @@ public class GI_SceneManager_TrophyRoom : MonoBehaviour {
 		
 		// The left side takes the odd pillar, e.g. 5 tournaments give 3 on the left and 2 on the
 		// right.
-		int consecutiveLeftPillarOffset=(int)Mathf.CeilToInt (totalTournaments / 2f);
-		int consecutiveRightPillarOffset=(int)Mathf.FloorToInt (totalTournaments / 2f);
+		int leftPillarCount=Mathf.CeilToInt (totalTournaments / 2f);
+		int rightPillarCount=Mathf.FloorToInt (totalTournaments / 2f);
 		Transform masterPillarTransform = MasterPillar.transform;
 		
 		int ptIndex=0;
-		int stageCount = 0;
+		int tournamentIndex = 0;
 		
-		for(int i=0;i < consecutiveLeftPillarOffset; i++) {
+		for(int i=0;i < leftPillarCount; i++) {
 			
 			Vector3 trophyPillarPosition;
 		    // Left pillars are placed furthest first, so tournament order runs left to right
 		    // across the room.
-		    trophyPillarPosition = masterPillarTransform.position + ((-masterPillarTransform.right) * (TrophyPillarXOffset * (consecutiveLeftPillarOffset - i)));
+		    trophyPillarPosition = masterPillarTransform.position + ((-masterPillarTransform.right) * (TrophyPillarXOffset * (leftPillarCount - i)));
 			trophyPillarPosition.y = TrophyPillarYOffset;
 			trophyPillarPosition.z += TrophyPillarZOffset;
 			
@@ -422,7 +422,7 @@ public class GI_SceneManager_TrophyRoom : MonoBehaviour {
 			}
 			
 			GameObject myGO = Instantiate (TrophyPillarPrefabs [ptIndex], trophyPillarPosition, Quaternion.identity) as GameObject;
-            SetupTrophyPillar (myGO, stageCount);
+            SetupTrophyPillar (myGO, tournamentIndex);
 			
 			ptIndex++;
 			// Pillar prefabs are reused in a cycle when there are more tournaments than prefabs.
@@ -430,11 +430,11 @@ public class GI_SceneManager_TrophyRoom : MonoBehaviour {
 				ptIndex = 0;
 			}
 			
-			stageCount++;
+			tournamentIndex++;
 			
 		}
 		
-		for(int i=0;i < consecutiveRightPillarOffset; i++) {
+		for(int i=0;i < rightPillarCount; i++) {
 			
 			Vector3 trophyPillarPosition;
 		    trophyPillarPosition = masterPillarTransform.position + (masterPillarTransform.right * (TrophyPillarXOffset * (i + 1)));
@@ -446,14 +446,14 @@ public class GI_SceneManager_TrophyRoom : MonoBehaviour {
 			}
 			
 			GameObject myGO = Instantiate (TrophyPillarPrefabs [ptIndex], trophyPillarPosition, Quaternion.identity) as GameObject;
-            SetupTrophyPillar (myGO, stageCount);
+            SetupTrophyPillar (myGO, tournamentIndex);
 			
 			ptIndex++;
 			if(ptIndex>(TrophyPillarPrefabs.Count-1)) {
 				ptIndex = 0;
 			}
 			
-			stageCount++;
+			tournamentIndex++;
 		}
 			
 		// Added after all the pillar waypoints so the camera visits it last.

@@ -29,8 +29,8 @@ public class GI_QuickRaceGUIManager : MonoBehaviour
 		// over the full screen height.
 		if (this.FitMode == GI_GUIResultsFitMode.Offset)
 		{
-			BasisScreenSpace = 1280.0f * (((float)Screen.width) / 1920.0f);
-			Offset = (((float)Screen.height) - BasisScreenSpace) / 2.0f;
+			BasisScreenSpace = 1280.0f * (Screen.width / 1920.0f);
+			Offset = (Screen.height - BasisScreenSpace) / 2.0f;
 		}
 		else
 		{
@@ -39,7 +39,7 @@ public class GI_QuickRaceGUIManager : MonoBehaviour
 		}
 		if (this.BackgroundTexture)
 		{
-			Rect TextRect = new Rect(0, this.Offset, (float)Screen.width, BasisScreenSpace);
+			Rect TextRect = new Rect(0, this.Offset, Screen.width, BasisScreenSpace);
 
 			GUI.DrawTexture(TextRect, this.BackgroundTexture);
 		}

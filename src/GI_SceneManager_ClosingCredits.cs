@@ -33,8 +33,7 @@ public class GI_SceneManager_ClosingCredits : MonoBehaviour {
 			AudioManager.SetTrackVolume(GI_AudioTrack.Scene, 0);
 			AudioManager.SetTrackVolume(GI_AudioTrack.Track1, 0);
 
-			// The 3 is passed straight to PlayMusic. The true flag makes this differ from the
-			// trophy music, which passes false.
+			// Fades the song in over 3 seconds and loops it.
 			AudioManager.PlayMusic("GI Racing Song", 3, true);	
 							
 		} // end if		

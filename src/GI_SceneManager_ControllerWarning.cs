@@ -15,7 +15,7 @@ public class GI_SceneManager_ControllerWarning : MonoBehaviour {
 		if (FadeOutMaterial != null) {
 		
 			// Starts fully black (alpha 1), so the fade-in reveals the warning.
-			FadeOutMaterial.SetColor("_Color", new Color(0,0,0,1));	
+			FadeOutMaterial.SetColor("_Color", Color.black);	
 		
 		} // end if
 		

@@ -69,22 +69,18 @@ public class GI_SceneManager_NextTournament : MonoBehaviour {
 		// move the get next tournament text to the left 10 units
 		if (NextTournamentText != null) {
 		
-			Transform tempTransform = NextTournamentText;
-
 			// The placed position becomes the target, so the scene layout defines where the text
 			// comes to rest.
-			NextTournamentTargetPos = new Vector3(tempTransform.position.x,tempTransform.position.y,tempTransform.position.z);
+			NextTournamentTargetPos = NextTournamentText.position;
 			NextTournamentSourcePos = NextTournamentTargetPos + NextTournamentOffset;
 			NextTournamentText.position = NextTournamentSourcePos;
 		
 		} // end if
 		
-				// move the stage name for destination to the right 10 units
+				// move the tournament name text to the right 10 units
 		if (TournamentNameText != null) {
 		
-			Transform tempTransform = TournamentNameText;
-
-			TournamentNameTargetPos = new Vector3(tempTransform.position.x,tempTransform.position.y,tempTransform.position.z);
+			TournamentNameTargetPos = TournamentNameText.position;
 			TournamentNameSourcePos = TournamentNameTargetPos + TournamentNameOffset;
 			TournamentNameText.position = TournamentNameSourcePos;
 		

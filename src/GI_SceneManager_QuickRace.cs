@@ -87,7 +87,7 @@ public class GI_SceneManager_QuickRace : MonoBehaviour {
 		
 		if (PhotoPrefab != null) {
 	
-			int groupIndex = 0;
+			int photosInGroup = 0;
 			
 				RaceCount = 5;
 			
@@ -97,7 +97,7 @@ public class GI_SceneManager_QuickRace : MonoBehaviour {
 			
 			for (int a = 0; a < RaceCount; a++) {
 		
-				string localPath = numepoze[a];
+				string photoName = numepoze[a];
 				
 				GameObject localNewPhoto = Instantiate(PhotoPrefab, nextPhotoPos, Quaternion.identity) as GameObject;
 						
@@ -106,13 +106,13 @@ public class GI_SceneManager_QuickRace : MonoBehaviour {
 					PhotoObjects.Add(localNewPhoto);
 					
 					
-					if (localPath!=null) {
+					if (photoName!=null) {
 					// Named after its slot index. Update parses this name to look up PhotoObjects,
 					// so names and list order must stay in step.
 					localNewPhoto.name = a.ToString();
 						foreach(Texture2D Poza in PhotoTextures)
 						{
-							if(Poza.name==localPath)
+							if(Poza.name==photoName)
 							{
 								localNewPhoto.renderer.material.SetTexture("_MainTex", Poza);
 								break;
@@ -123,15 +123,15 @@ public class GI_SceneManager_QuickRace : MonoBehaviour {
 				
 				} // end if
 				
-				groupIndex++;
+				photosInGroup++;
 				nextPhotoPos += PhotoSpacing;
 				
 				// After every third photo an extra GroupSpacing gap starts a new bank. Bank size
 				// is fixed at 3 here and in the bank arithmetic below.
-				if (groupIndex > 2) {
+				if (photosInGroup > 2) {
 				
 					nextPhotoPos += GroupSpacing;
-					groupIndex = 0;
+					photosInGroup = 0;
 				} // end if
 				
 			} // end for

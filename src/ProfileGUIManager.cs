@@ -126,29 +126,29 @@ public class GI_ProfileGUIManager : MonoBehaviour
 		GUI.skin = this.MySkin;
 
 		// The GUI is laid out on a 1920x1280 canvas scaled to the screen width; at 1280x720 the
-		// basis height is 853.3, so Offset is -66.7 and the layout overflows vertically.
-		float BasisWidth = 1280.0f * (((float)Screen.width) / 1920.0f);
+		// basis height is 853.3, so Offset is -66.7 and the background overflows vertically.
+		float BasisHeight = 1280.0f * (Screen.width / 1920.0f);
 		// Offset is the letterbox margin, half the spare height; it is negative when the screen is
 		// wider than 3:2.
-		Offset = (((float)Screen.height) - BasisWidth) / 2.0f;
+		Offset = (Screen.height - BasisHeight) / 2.0f;
 
 		if (this.BackgroundTexture)
 		{
-			Rect TextRect = new Rect(0, this.Offset, (float)Screen.width, BasisWidth);
+			Rect TextRect = new Rect(0, this.Offset, Screen.width, BasisHeight);
 
 			GUI.DrawTexture(TextRect, this.BackgroundTexture);
 		}
 
-		this.rx = ((float)Screen.width) / 1920.0f;
+		this.rx = Screen.width / 1920.0f;
 		// When there is vertical room, both axes use the width ratio so the layout keeps its
 		// proportions; otherwise the height ratio keeps all 1280 rows on screen.
 		if (Offset >= 0)
 		{
-			this.ry = (((float)Screen.width) / 1920.0f);
+			this.ry = (Screen.width / 1920.0f);
 		}
 		else
 		{
-			this.ry = (((float)Screen.height) / 1280.0f);
+			this.ry = (Screen.height / 1280.0f);
 		}
 
 		Matrix4x4 oldMatrix = GUI.matrix;
@@ -176,38 +176,36 @@ public class GI_ProfileGUIManager : MonoBehaviour
 
 	private void ShowLoadCreatePlayerProfile()
 	{
-		float YPosition = 80.0f;
-		float XPosition = 40.0f;
+		float HeaderHeight = 80.0f;
+		float YPosition = 40.0f;
 
 		// DRAW GRAPHIC
 		if (this.HeaderGraphic)
 		{
-			// Header is drawn 950 units wide with its aspect ratio kept; YPosition then holds its
-			// height, not a Y coordinate.
-			YPosition = 950 * (((float)this.HeaderGraphic.height) / ((float)this.HeaderGraphic.width));
-			GUI.DrawTexture(new Rect(0.0f, XPosition, 950, YPosition), HeaderGraphic);
+			// Header is drawn 950 units wide with its aspect ratio kept.
+			HeaderHeight = 950 * (((float)this.HeaderGraphic.height) / this.HeaderGraphic.width);
+			GUI.DrawTexture(new Rect(0.0f, YPosition, 950, HeaderHeight), HeaderGraphic);
 		}
 
-		// Here XPosition acts as the running vertical cursor, starting below the header plus a
-		// 40-unit gap.
-		XPosition += (YPosition + 40.0f);
+		// YPosition is the running vertical cursor, starting below the header plus a 40-unit gap.
+		YPosition += (HeaderHeight + 40.0f);
 
 		if (!this.LoadingScene)
 		{
-			GUI.Box(new Rect(500.0f, XPosition, 332.0f, 80.0f), "Seasons", "Table Header");
-			GUI.Box(new Rect(835.0f, XPosition, 332.0f, 80.0f), "Tournaments", "Table Header");
-			GUI.Box(new Rect(1169.0f, XPosition, 332.0f, 80.0f), "Races", "Table Header");
+			GUI.Box(new Rect(500.0f, YPosition, 332.0f, 80.0f), "Seasons", "Table Header");
+			GUI.Box(new Rect(835.0f, YPosition, 332.0f, 80.0f), "Tournaments", "Table Header");
+			GUI.Box(new Rect(1169.0f, YPosition, 332.0f, 80.0f), "Races", "Table Header");
 
-			XPosition += 80.0f;
-			GUI.Box(new Rect(60.0f, XPosition, 1800.0f, 505.0f), string.Empty);
-			GUI.Box(new Rect(60.0f, XPosition + 505.0f, 1800.0f, 40.0f), "Select a profile to load from the above list.");
+			YPosition += 80.0f;
+			GUI.Box(new Rect(60.0f, YPosition, 1800.0f, 505.0f), string.Empty);
+			GUI.Box(new Rect(60.0f, YPosition + 505.0f, 1800.0f, 40.0f), "Select a profile to load from the above list.");
 
-			GUI.Label(new Rect(60.0f, XPosition, 285.0f, 50.0f), "Driver's Name", "Profile List Header");
-			GUI.Label(new Rect(340.0f, XPosition, 155.0f, 50.0f), "Difficulty", "Profile List Header");
+			GUI.Label(new Rect(60.0f, YPosition, 285.0f, 50.0f), "Driver's Name", "Profile List Header");
+			GUI.Label(new Rect(340.0f, YPosition, 155.0f, 50.0f), "Difficulty", "Profile List Header");
 
 			// The selection index is ignored; the grid only draws cup icons above the nine medal
 			// columns.
-			GUI.SelectionGrid(new Rect(500.0f, XPosition, 1000.0f, 50.0f),
+			GUI.SelectionGrid(new Rect(500.0f, YPosition, 1000.0f, 50.0f),
 				0, //selected,
 				new GUIContent[]
 				{
@@ -225,13 +223,13 @@ public class GI_ProfileGUIManager : MonoBehaviour
 				"Profile List header"
 				);
 
-			GUI.Label(new Rect(1505.0f, XPosition, 295.0f, 50.0f), "File", "Profile List Header");
+			GUI.Label(new Rect(1505.0f, YPosition, 295.0f, 50.0f), "File", "Profile List Header");
 
-			XPosition += 80.0f;
+			YPosition += 80.0f;
 
 			// Content height is 60 units per profile, matching the row step below, so the
 			// scrollbar covers every row.
-			this.ScrollPos = GUI.BeginScrollView(new Rect(60.0f, XPosition, 1820.0f, 410.0f), this.ScrollPos, new Rect(60.0f, XPosition, 1800.0f, 60*this.PlayerProfiles.Count));
+			this.ScrollPos = GUI.BeginScrollView(new Rect(60.0f, YPosition, 1820.0f, 410.0f), this.ScrollPos, new Rect(60.0f, YPosition, 1800.0f, 60*this.PlayerProfiles.Count));
 
 			if (this.GameManager != null)
 			{
@@ -245,21 +243,21 @@ public class GI_ProfileGUIManager : MonoBehaviour
 						RowStyle = "Selected Table Row";
 						RowStyleCentered = "Selected Table Row Centered";
 					}
-					GUI.Label(new Rect(60.0f, XPosition, 285.0f, 50.0f), CurrentProfile.Name, RowStyle);
-					GUI.Label(new Rect(345.0f, XPosition, 155.0f, 50.0f), CurrentProfile.Difficulty.ToString(), RowStyle);
-					GUI.Label(new Rect(500.0f, XPosition, 111.0f, 50.0f), CurrentProfile.GoldSeasons.ToString(), RowStyleCentered);
-					GUI.Label(new Rect(611.0f, XPosition, 111.0f, 50.0f), CurrentProfile.SilverSeasons.ToString(), RowStyleCentered);
-					GUI.Label(new Rect(722.0f, XPosition, 111.0f, 50.0f), CurrentProfile.BronzeSeasons.ToString(), RowStyleCentered);
-					GUI.Label(new Rect(833.0f, XPosition, 111.0f, 50.0f), CurrentProfile.GoldTournaments.ToString(), RowStyleCentered);
-					GUI.Label(new Rect(944.0f, XPosition, 111.0f, 50.0f), CurrentProfile.SilverTournaments.ToString(), RowStyleCentered);
-					GUI.Label(new Rect(1055.0f, XPosition, 111.0f, 50.0f), CurrentProfile.BronzeTournaments.ToString(), RowStyleCentered);
-					GUI.Label(new Rect(1166.0f, XPosition, 111.0f, 50.0f), CurrentProfile.GoldRaces.ToString(), RowStyleCentered);
-					GUI.Label(new Rect(1277.0f, XPosition, 111.0f, 50.0f), CurrentProfile.SilverRaces.ToString(), RowStyleCentered);
-					GUI.Label(new Rect(1388.0f, XPosition, 111.0f, 50.0f), CurrentProfile.BronzeRaces.ToString(), RowStyleCentered);
-					GUI.Label(new Rect(1505.0f, XPosition, 295.0f, 50.0f), CurrentProfile.FileName, RowStyle);
+					GUI.Label(new Rect(60.0f, YPosition, 285.0f, 50.0f), CurrentProfile.Name, RowStyle);
+					GUI.Label(new Rect(345.0f, YPosition, 155.0f, 50.0f), CurrentProfile.Difficulty.ToString(), RowStyle);
+					GUI.Label(new Rect(500.0f, YPosition, 111.0f, 50.0f), CurrentProfile.GoldSeasons.ToString(), RowStyleCentered);
+					GUI.Label(new Rect(611.0f, YPosition, 111.0f, 50.0f), CurrentProfile.SilverSeasons.ToString(), RowStyleCentered);
+					GUI.Label(new Rect(722.0f, YPosition, 111.0f, 50.0f), CurrentProfile.BronzeSeasons.ToString(), RowStyleCentered);
+					GUI.Label(new Rect(833.0f, YPosition, 111.0f, 50.0f), CurrentProfile.GoldTournaments.ToString(), RowStyleCentered);
+					GUI.Label(new Rect(944.0f, YPosition, 111.0f, 50.0f), CurrentProfile.SilverTournaments.ToString(), RowStyleCentered);
+					GUI.Label(new Rect(1055.0f, YPosition, 111.0f, 50.0f), CurrentProfile.BronzeTournaments.ToString(), RowStyleCentered);
+					GUI.Label(new Rect(1166.0f, YPosition, 111.0f, 50.0f), CurrentProfile.GoldRaces.ToString(), RowStyleCentered);
+					GUI.Label(new Rect(1277.0f, YPosition, 111.0f, 50.0f), CurrentProfile.SilverRaces.ToString(), RowStyleCentered);
+					GUI.Label(new Rect(1388.0f, YPosition, 111.0f, 50.0f), CurrentProfile.BronzeRaces.ToString(), RowStyleCentered);
+					GUI.Label(new Rect(1505.0f, YPosition, 295.0f, 50.0f), CurrentProfile.FileName, RowStyle);
 					// An invisible button across the whole row makes the row clickable; it is
 					// drawn after the labels.
-					if (GUI.Button(new Rect(0.0f, XPosition, 1800.0f, 50.0f), string.Empty, "Selectable Item"))
+					if (GUI.Button(new Rect(0.0f, YPosition, 1800.0f, 50.0f), string.Empty, "Selectable Item"))
 					{
 						this.GameManager.LoadPlayerProfile(CurrentProfile.FileName);
 
@@ -272,7 +270,7 @@ public class GI_ProfileGUIManager : MonoBehaviour
 						this.CurrentlySelectedCar = this.GameManager.GetCurrentPlayerPrefabIndex();
 					}
 
-					XPosition += 60.0f;
+					YPosition += 60.0f;
 				}
 			}
 
@@ -282,8 +280,7 @@ public class GI_ProfileGUIManager : MonoBehaviour
 			{
 				if (GameManager != null)
 				{
-					string TempStr = GameManager.CreateNewPlayerProfile();
-					GameManager.LoadPlayerProfile(TempStr);
+					GameManager.LoadPlayerProfile(GameManager.CreateNewPlayerProfile());
 
 					DisplayMode = GI_GUIProfileDisplayMode.EditProfile;
 
@@ -368,28 +365,28 @@ public class GI_ProfileGUIManager : MonoBehaviour
 			}
 		}
 		
-		float YPosition = 80.0f;
-		float XPosition = 40.0f;
+		float HeaderHeight = 80.0f;
+		float YPosition = 40.0f;
 		
 		// DRAW GRAPHIC
 		if (this.HeaderGraphic)
 		{
-			YPosition = 950 * (((float)this.HeaderGraphic.height) / ((float)this.HeaderGraphic.width));
-			GUI.DrawTexture(new Rect(0.0f, XPosition, 950, YPosition), HeaderGraphic);
+			HeaderHeight = 950 * (((float)this.HeaderGraphic.height) / this.HeaderGraphic.width);
+			GUI.DrawTexture(new Rect(0.0f, YPosition, 950, HeaderHeight), HeaderGraphic);
 		}
 
 		if (!this.LoadingScene)
 		{
-			XPosition += (YPosition + 40.0f);
+			YPosition += (HeaderHeight + 40.0f);
 
 			#region -- TOURNAMENT INFORMATION --
 
-			GUI.Box(new Rect(60.0f, XPosition, 1800.0f, 80.0f), "History & Achievements ", "Table Header");
-			XPosition += 80.0f;
+			GUI.Box(new Rect(60.0f, YPosition, 1800.0f, 80.0f), "History & Achievements ", "Table Header");
+			YPosition += 80.0f;
 			
-			GUI.Box(new Rect(60.0f, XPosition, 1800.0f, 410.0f), string.Empty);
+			GUI.Box(new Rect(60.0f, YPosition, 1800.0f, 410.0f), string.Empty);
 
-			GUI.BeginGroup(new Rect(60.0f, XPosition, 1800.0f, 410.0f));
+			GUI.BeginGroup(new Rect(60.0f, YPosition, 1800.0f, 410.0f));
 			GUI.SelectionGrid(new Rect(0.0f, 0.0f, 1800.0f, 150.0f),
 				0, //selected,
 				new GUIContent[]
@@ -415,7 +412,7 @@ public class GI_ProfileGUIManager : MonoBehaviour
 			// silver and bronze, matching the five column heads.
 			string[] Descriptions = new string[]
 				{
-					// -- COLUMN DESCRIPTORS --
+					// -- SEASONS --
 					"Seasons",
 					this.GameManager.GetPlayerSeasonCount().ToString(),
 					this.GameManager.GetPlayerGoldSeasons().ToString(),
@@ -447,11 +444,11 @@ public class GI_ProfileGUIManager : MonoBehaviour
 
 
 			#region -- CURRENTLY SELECTED CAR --
-			XPosition += 470.0f;
+			YPosition += 470.0f;
 
-			GUI.Box(new Rect(60.0f, XPosition, 660.0f, 390.0f), "Currently Selected Car");
-			GUI.Box(new Rect(720.0f, XPosition, 400.0f, 390.0f), "Car Description", "Info Text Box");
-			XPosition += 30.0f;
+			GUI.Box(new Rect(60.0f, YPosition, 660.0f, 390.0f), "Currently Selected Car");
+			GUI.Box(new Rect(720.0f, YPosition, 400.0f, 390.0f), "Car Description", "Info Text Box");
+			YPosition += 30.0f;
 
 			float SpeedRate = 0.0f;
 			float GripRate = 0.0f;
@@ -474,30 +471,30 @@ public class GI_ProfileGUIManager : MonoBehaviour
 				GripRate = Mathf.Clamp01(GripRate);
 			}
 
-			GUI.Label(new Rect(730.0f, XPosition + 25.0f, 100.0f, 28.0f), "Speed", "Stats Bar Label");
-			GUI.Label(new Rect(730.0f, XPosition + 58.0f, 100.0f, 28.0f), "Traction", "Stats Bar Label");
+			GUI.Label(new Rect(730.0f, YPosition + 25.0f, 100.0f, 28.0f), "Speed", "Stats Bar Label");
+			GUI.Label(new Rect(730.0f, YPosition + 58.0f, 100.0f, 28.0f), "Traction", "Stats Bar Label");
 
 			// Tex coords are cut by the same fraction as the width, so the bar texture is cropped,
 			// not squashed.
-			GUI.DrawTextureWithTexCoords(new Rect(830.0f, XPosition + 25.0f, 266.0f * SpeedRate, 26.0f), StatsBarTexture, new Rect(0.0f, 0.0f, SpeedRate, 1.0f));
-			GUI.DrawTextureWithTexCoords(new Rect(830.0f, XPosition + 58.0f, 266.0f * GripRate, 26.0f), StatsBarTexture, new Rect(0.0f, 0.0f, GripRate, 1.0f));
+			GUI.DrawTextureWithTexCoords(new Rect(830.0f, YPosition + 25.0f, 266.0f * SpeedRate, 26.0f), StatsBarTexture, new Rect(0.0f, 0.0f, SpeedRate, 1.0f));
+			GUI.DrawTextureWithTexCoords(new Rect(830.0f, YPosition + 58.0f, 266.0f * GripRate, 26.0f), StatsBarTexture, new Rect(0.0f, 0.0f, GripRate, 1.0f));
 
-			GUI.Box(new Rect(730.0f, XPosition + 110.0f, 380.0f, 300.0f), this.GameManager.GetPlayerPrefabDescription( CurrentlySelectedCar ), "Info Text");
+			GUI.Box(new Rect(730.0f, YPosition + 110.0f, 380.0f, 300.0f), this.GameManager.GetPlayerPrefabDescription( CurrentlySelectedCar ), "Info Text");
 
 
 			if (InsetCamera != null)
 			{
 				// pixelRect is in screen pixels from the bottom, so the GUI position is converted
 				// by hand with rx, ry and the letterbox Offset.
-				InsetCamera.pixelRect = new Rect(70.0f * rx, Screen.height - Mathf.Max(this.Offset, 0.0f) - 350.0f * ry - XPosition * ry, 640.0f * rx, 350.0f * ry);
+				InsetCamera.pixelRect = new Rect(70.0f * rx, Screen.height - Mathf.Max(this.Offset, 0.0f) - 350.0f * ry - YPosition * ry, 640.0f * rx, 350.0f * ry);
 				// Render is called directly so the inset camera draws the preview during OnGUI.
 				InsetCamera.Render();
 			}
 
 			if (this.GameManager.IsPlayerPrefabLocked(CurrentlySelectedCar))
 			{
-				GUI.Label(new Rect(66.0f, XPosition + 86.0f, 660.0f, 120.0f), "LOCKED", "Waiting Shadow");
-				GUI.Label(new Rect(60.0f, XPosition + 80.0f, 660.0f, 120.0f), "LOCKED", "Waiting");
+				GUI.Label(new Rect(66.0f, YPosition + 86.0f, 660.0f, 120.0f), "LOCKED", "Waiting Shadow");
+				GUI.Label(new Rect(60.0f, YPosition + 80.0f, 660.0f, 120.0f), "LOCKED", "Waiting");
 			}
 
 			if (GUI.Button(new Rect(70.0f, 1125.0f, 40.0f, 80.0f), "<"))
@@ -537,27 +534,27 @@ public class GI_ProfileGUIManager : MonoBehaviour
 			#region -- PROFILE INFORMATION --
 			// Undoes the 30-unit step above so the profile fields line up with the top of the car
 			// boxes.
-			XPosition -= 30.0f;
-			GUI.Label(new Rect(1160.0f, XPosition, 250.0f, 80.0f), "Driver Name", "Input Label");
-			GUI.Label(new Rect(1410.0f, XPosition, 50.0f, 80.0f), ":", "Input Label");
+			YPosition -= 30.0f;
+			GUI.Label(new Rect(1160.0f, YPosition, 250.0f, 80.0f), "Driver Name", "Input Label");
+			GUI.Label(new Rect(1410.0f, YPosition, 50.0f, 80.0f), ":", "Input Label");
 
 			// TextField caps the name at 20 characters and the result is written back every frame.
-			GameManager.SetPlayerName( GUI.TextField(new Rect(1460.0f, XPosition, 400.0f, 80.0f), this.GameManager.GetPlayerName(), 20) );
+			GameManager.SetPlayerName( GUI.TextField(new Rect(1460.0f, YPosition, 400.0f, 80.0f), this.GameManager.GetPlayerName(), 20) );
 
-			XPosition += 80.0f;
-			GUI.Label(new Rect(1160.0f, XPosition, 250.0f, 80.0f), "XP", "Input Label");
-			GUI.Label(new Rect(1410.0f, XPosition, 50.0f, 80.0f), ":", "Input Label");
-			GUI.Label(new Rect(1460.0f, XPosition, 400.0f, 80.0f), this.GameManager.GetPlayerXP().ToString(), "Input Label");
+			YPosition += 80.0f;
+			GUI.Label(new Rect(1160.0f, YPosition, 250.0f, 80.0f), "XP", "Input Label");
+			GUI.Label(new Rect(1410.0f, YPosition, 50.0f, 80.0f), ":", "Input Label");
+			GUI.Label(new Rect(1460.0f, YPosition, 400.0f, 80.0f), this.GameManager.GetPlayerXP().ToString(), "Input Label");
 
-			XPosition += 80.0f;
-			GUI.Label(new Rect(1160.0f, XPosition, 250.0f, 80.0f), "Difficulty", "Input Label");
-			GUI.Label(new Rect(1410.0f, XPosition, 50.0f, 80.0f), ":", "Input Label");
-			GUI.Label(new Rect(1500.0f, XPosition, 320.0f, 80.0f), this.GameManager.GetDifficultyString(), "Input Label Center");
-			if (GUI.Button(new Rect(1460.0f, XPosition, 40.0f, 80.0f), "<"))
+			YPosition += 80.0f;
+			GUI.Label(new Rect(1160.0f, YPosition, 250.0f, 80.0f), "Difficulty", "Input Label");
+			GUI.Label(new Rect(1410.0f, YPosition, 50.0f, 80.0f), ":", "Input Label");
+			GUI.Label(new Rect(1500.0f, YPosition, 320.0f, 80.0f), this.GameManager.GetDifficultyString(), "Input Label Center");
+			if (GUI.Button(new Rect(1460.0f, YPosition, 40.0f, 80.0f), "<"))
 			{
 				this.GameManager.DecreaseDifficulty();
 			}
-			if (GUI.Button(new Rect(1820.0f, XPosition, 40.0f, 80.0f), ">"))
+			if (GUI.Button(new Rect(1820.0f, YPosition, 40.0f, 80.0f), ">"))
 			{
 				this.GameManager.IncreaseDifficulty();
 			}
@@ -565,9 +562,9 @@ public class GI_ProfileGUIManager : MonoBehaviour
 
 
 
-			XPosition += 120.0f;
+			YPosition += 120.0f;
 
-			if (GUI.Button(new Rect(1160.0f, XPosition + 30.0f, 250.0f, 100.0f), "Change Profile"))
+			if (GUI.Button(new Rect(1160.0f, YPosition + 30.0f, 250.0f, 100.0f), "Change Profile"))
 			{
 				if (this.GameManager != null)
 				{
@@ -579,7 +576,7 @@ public class GI_ProfileGUIManager : MonoBehaviour
 					DisplayMode = GI_GUIProfileDisplayMode.LoadCreateProfile;
 				}
 			}
-			if (GUI.Button(new Rect(1610.0f, XPosition + 30.0f, 250.0f, 100.0f), "Back"))
+			if (GUI.Button(new Rect(1610.0f, YPosition + 30.0f, 250.0f, 100.0f), "Back"))
 			{
 				// Back only flags the change here; the save and GoBack run on a later draw, once
 				// the saving message shows.
