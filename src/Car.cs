@@ -217,7 +217,7 @@ public class Car : MonoBehaviour
             LightGameObject.transform.parent = this.MyTransform;
             LightGameObject.transform.localPosition = headLightInfo.LocalPosition;
             LightGameObject.transform.localRotation = Quaternion.identity;
-            LightGameObject.transform.localScale = new Vector3(1, 1, 1);
+            LightGameObject.transform.localScale = Vector3.one;
 
             Light NewLight = LightGameObject.AddComponent<Light>();
             NewLight.type = headLightInfo.Type;
@@ -238,7 +238,7 @@ public class Car : MonoBehaviour
             LightGameObject.transform.parent = this.MyTransform;
             LightGameObject.transform.localPosition = brakeLightInfo.LocalPosition;
             LightGameObject.transform.localRotation = Quaternion.identity;
-            LightGameObject.transform.localScale = new Vector3(1, 1, 1);
+            LightGameObject.transform.localScale = Vector3.one;
 
             Light NewLight = LightGameObject.AddComponent<Light>();
             NewLight.type = brakeLightInfo.Type;
@@ -612,7 +612,7 @@ public class Car : MonoBehaviour
         {
             // Holds the car still until the gear is engaged and input is active. Only linear
             // velocity is zeroed; CalculateState and ApplySteering still run below.
-            MyRigidBody.velocity = new Vector3(0, 0, 0);
+            MyRigidBody.velocity = Vector3.zero;
         }
         else
         {
@@ -661,8 +661,8 @@ public class Car : MonoBehaviour
         // With six ratios, gear progress runs from 1/6 in first to 1 in top. Forward stiffness is
         // then 0.7 for gears 0 to 3 (4/6 = 0.67 is clamped up), about 0.83 for gear 4 and 1 for
         // gear 5.
-        float relGearProgess = Mathf.Clamp01((currentGear + 1f) / (gearRatios.Length));
-        forwardsWFC.stiffness = Mathf.Clamp(Mathf.Lerp(0f, 1f, relGearProgess), .7f, 1f);
+        float relGearProgress = Mathf.Clamp01((currentGear + 1f) / (gearRatios.Length));
+        forwardsWFC.stiffness = Mathf.Clamp(Mathf.Lerp(0f, 1f, relGearProgress), .7f, 1f);
 
         foreach (Wheel w in wheels)
         {
@@ -712,10 +712,10 @@ public class Car : MonoBehaviour
         float airDensity = 1.2041f;
         // With the defaults 0.5 * 0.25 * 2.0 * 1.2041 is about 0.301. Sideways and vertical drag
         // get three times that, about 0.903.
-        float divisor = 0.5f * coefDrag * frontalArea * airDensity;
-        airRes.x *= divisor * sideAreaMultiplier;
-        airRes.z *= divisor;
-        airRes.y *= divisor * sideAreaMultiplier;
+        float dragFactor = 0.5f * coefDrag * frontalArea * airDensity;
+        airRes.x *= dragFactor * sideAreaMultiplier;
+        airRes.z *= dragFactor;
+        airRes.y *= dragFactor * sideAreaMultiplier;
 
         //Apply rolling resistance
         float rollingResMag = coefRollingResistance * 9.81f;
@@ -747,7 +747,7 @@ public class Car : MonoBehaviour
         if (rpmMod < 1000 || gearChange > 0)
             rpmMod = 1000;
 
-        float wheelTorque = EngineTorqueCurve.Evaluate(rpmMod);
+        float engineTorque = EngineTorqueCurve.Evaluate(rpmMod);
         float throttleModifier = gearThrottleLimiting[currentGear];
         // Until three shifts have happened, throttle is held to a fifth whatever the gear.
         if (launchHelper < 3)
@@ -755,7 +755,7 @@ public class Car : MonoBehaviour
 
         // Example: a curve value of 300 at full throttle in gear 0 gives 300 * 0.2 * 2.3 * 3.42 *
         // 0.7, about 330. Negative throttle gives negative torque.
-        float torqueMod = wheelTorque * throttle * throttleModifier;
+        float torqueMod = engineTorque * throttle * throttleModifier;
 
         //Apply power to wheels
         torque = torqueMod * gearRatios[currentGear] * diffRatio * transmissionEfficiency;
@@ -924,7 +924,7 @@ public class Car : MonoBehaviour
             //Attach game object to the car
             cpGameObject.transform.parent = transform;
 
-            //Apparently easier to have the wheel mesh become a child of the collider
+            //Apparently easier to have the wheel mesh become a child of the steer column
             wheelTransform.parent = cpGameObject.transform;
         }
         else
@@ -998,7 +998,7 @@ public class Car : MonoBehaviour
         {
             //Turn on lights
             BrakeLightsOn = true;
-            BrakeLightsMaterial.SetFloat("_Intensity", Mathf.Abs(50));
+            BrakeLightsMaterial.SetFloat("_Intensity", 50);
             BrakeLightsMaterial.SetColor("_VMColor", BrakeLightsMaterial_VMColor);
             foreach (CarBrakeLightInfo lightInfo in BrakeLightList)
             {
@@ -1140,7 +1140,7 @@ public class Car : MonoBehaviour
                                         //Energy
                                         Random.Range(skidSmoke.minEnergy, skidSmoke.maxEnergy),
                                         //Shader color
-                                        new Color(1f, 1f, 1f));
+                                        Color.white);
                                 }
                             }
                             else
@@ -1156,7 +1156,7 @@ public class Car : MonoBehaviour
                                     Random.Range(skidSmoke.minSize, skidSmoke.maxSize),
                                     Random.Range(skidSmoke.minEnergy, skidSmoke.maxEnergy),
                                     //Shader color
-                                    new Color(1f, 1f, 1f));
+                                    Color.white);
                             }
 
                             //Update our last-emit variables with the emit we just processed
@@ -1166,7 +1166,7 @@ public class Car : MonoBehaviour
                             //Calculate our skid width and apply it
                             w.lastSkidmark = skidmarks.AddSkidMark(
                                 hit.point + MyRigidBody.velocity * elapsedTime, //Position
-                                hit.normal,//Rotation
+                                hit.normal,//Normal
                                 (skidding * 0.1f + handbrakeMarks) * Mathf.Clamp01(hit.force / col.suspensionSpring.spring), //Intensity
                                 w.lastSkidmark); //Last index
 
@@ -1323,7 +1323,7 @@ public class Car : MonoBehaviour
     public float GetCurrentMPH()
     {
         // Signed forward speed, negative when reversing, at 2.23693629 mph per m/s.
-        return (Vector3.Dot(MyRigidBody.velocity, MyTransform.forward)) * 2.23693629f;
+        return (Vector3.Dot(MyRigidBody.velocity, MyTransform.forward)) * GI_Math.MPSTOMPH;
     }
 
     //Get the physical top speed of the vehicle!
@@ -1344,7 +1344,7 @@ public class Car : MonoBehaviour
 
     private float Convert_Meters_Per_Second_To_Miles_Per_Hour(float value)
     {
-        return value * 2.23693629f;
+        return value * GI_Math.MPSTOMPH;
     }
 
     private bool HaveTheSameSign(float first, float second)

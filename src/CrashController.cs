@@ -81,21 +81,21 @@ public class CrashController : MonoBehaviour
 				
 				Vector3 crashpoint = MyTransform.InverseTransformPoint(collInfo.contacts[0].point);
 				
-				Vector3 up = collInfo.contacts[0].normal;
-				up.Normalize();
+				Vector3 contactNormal = collInfo.contacts[0].normal;
+				contactNormal.Normalize();
 				// Relative speed is projected onto the contact normal and then onto the car's
 				// forward axis. A 30 mph hit square on the nose gives 30, a hit along the flank
 				// gives about 0.
-				float forwardSpeed = Mathf.Abs((Vector3.Dot(up * collInfo.relativeVelocity.magnitude, transform.forward)))*GI_Math.MPSTOMPH; //speed in the forward-backward
-				float sideSpeed = Mathf.Abs((Vector3.Dot(up*collInfo.relativeVelocity.magnitude, transform.right)))*GI_Math.MPSTOMPH; //speed in the left-right direction
+				float forwardSpeed = Mathf.Abs((Vector3.Dot(contactNormal * collInfo.relativeVelocity.magnitude, transform.forward)))*GI_Math.MPSTOMPH; //speed in the forward-backward
+				float sideSpeed = Mathf.Abs((Vector3.Dot(contactNormal*collInfo.relativeVelocity.magnitude, transform.right)))*GI_Math.MPSTOMPH; //speed in the left-right direction
 
 				// Crash volume factor: 50 mph forward gives 0.5, 100 mph or more gives 1.
-				float unflinchedspeed = Mathf.Clamp01(forwardSpeed/100);
+				float crashVolume = Mathf.Clamp01(forwardSpeed/100);
 
 				// Screech volume: 0.1 at rest, 0.199 at 60 mph, 0.43 at 200 mph.
-				float stallFactor = speed/200 * 0.33f + 0.1f;
+				float screechVolume = speed/200 * 0.33f + 0.1f;
 				
-				float forwardDot = Vector3.Dot(-up, MyTransform.forward);
+				float forwardDot = Vector3.Dot(-contactNormal, MyTransform.forward);
 				// 0° means the surface is dead ahead, 180° dead behind.
 				float collisionAngle = Mathf.Acos(Mathf.Clamp(forwardDot, -1, 1)) * Mathf.Rad2Deg;
 				
@@ -129,7 +129,7 @@ public class CrashController : MonoBehaviour
 						//big crash
 						if (MySoundController != null)
 						{
-							MySoundController.PlayBigCrash(unflinchedspeed);
+							MySoundController.PlayBigCrash(crashVolume);
 						}
 						if (MyCrashParticleManager != null)
 						{
@@ -156,7 +156,7 @@ public class CrashController : MonoBehaviour
 
 						if (MySoundController != null)
 						{
-							MySoundController.PlaySmallCrash(unflinchedspeed);
+							MySoundController.PlaySmallCrash(crashVolume);
 						}
 						
 						MyCar.Stall(1.0f);
@@ -176,7 +176,7 @@ public class CrashController : MonoBehaviour
 						//big crash
 						if (MySoundController != null)
 						{
-							MySoundController.PlayBigCrash(unflinchedspeed);
+							MySoundController.PlayBigCrash(crashVolume);
 						}
 
 						MyCar.ApplyRearBodyDamage();
@@ -196,7 +196,7 @@ public class CrashController : MonoBehaviour
 						//small crash
 						if (MySoundController != null)
 						{
-							MySoundController.PlaySmallCrash(unflinchedspeed);
+							MySoundController.PlaySmallCrash(crashVolume);
 						}
 					}
 					
@@ -225,7 +225,7 @@ public class CrashController : MonoBehaviour
 
 					if (MySoundController != null)
 					{
-						MySoundController.PlayMetalScreech(true, stallFactor);
+						MySoundController.PlayMetalScreech(true, screechVolume);
 						ScreechTimer = 0;
 					}
 					
@@ -279,11 +279,11 @@ public class CrashController : MonoBehaviour
 				
 				Vector3 crashpoint = MyTransform.InverseTransformPoint(collInfo.contacts[0].point);
 				
-				Vector3 up = collInfo.contacts[0].normal;
-				up.Normalize();
-				float stallFactor = speed/200 * 0.33f + 0.1f;
+				Vector3 contactNormal = collInfo.contacts[0].normal;
+				contactNormal.Normalize();
+				float screechVolume = speed/200 * 0.33f + 0.1f;
 				
-				float forwardDot = Vector3.Dot(-up, MyTransform.forward);
+				float forwardDot = Vector3.Dot(-contactNormal, MyTransform.forward);
 				float collisionAngle = Mathf.Acos(Mathf.Clamp(forwardDot, -1, 1)) * Mathf.Rad2Deg;
 				
 				// The inclusive bounds match the side zone left by OnCollisionEnter.
@@ -295,7 +295,7 @@ public class CrashController : MonoBehaviour
 					//side-on crash
 						if (MySoundController != null)
 						{
-							MySoundController.PlayMetalScreech(true, stallFactor);
+							MySoundController.PlayMetalScreech(true, screechVolume);
 							ScreechTimer = 0;
 						}
 						

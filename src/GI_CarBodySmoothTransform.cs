@@ -74,12 +74,12 @@ public class GI_CarBodySmoothTransform : MonoBehaviour
 				}
 			}
 			
-			float invMag = (float) Mathf.Sqrt(averageRotation.x * averageRotation.x + averageRotation.y * averageRotation.y + averageRotation.z * averageRotation.z + averageRotation.w * averageRotation.w);
+			float magnitude = Mathf.Sqrt(averageRotation.x * averageRotation.x + averageRotation.y * averageRotation.y + averageRotation.z * averageRotation.z + averageRotation.w * averageRotation.w);
 			// A near-zero sum means the frames cancelled out, so the newest rotation is used
 			// rather than dividing by almost nothing.
-			if (invMag > 0.0001)
+			if (magnitude > 0.0001)
 			{
-				averageRotation.x /= invMag; averageRotation.y /= invMag; averageRotation.z /= invMag; averageRotation.w /= invMag;
+				averageRotation.x /= magnitude; averageRotation.y /= magnitude; averageRotation.z /= magnitude; averageRotation.w /= magnitude;
 			}
 			else
 			{
