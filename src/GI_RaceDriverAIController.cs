@@ -121,8 +121,8 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
         BuildTriggerObject("Right AI Trigger", "Car Trigger", true, "CarBoxTrigger", new Vector3(7, 1, 0), new Vector3(12, 10, 40), ThreatRegion.Right);
         // Long Range Trigger
         BuildTriggerObject("Long Range AI Trigger", "Car Trigger", true, "CarLongRangeTrigger", new Vector3(0, 1, 60), new Vector3(22.24f, 10, 120), ThreatRegion.LongRange);
-        // Spherecast
-        BuildTriggerObject("Sphere Trigger", "Car Trigger", true, "CarSphereTrigger", new Vector3(0, 0, 0), new Vector3(200, 0, 0), ThreatRegion.Sphere);
+        // Sphere Trigger
+        BuildTriggerObject("Sphere Trigger", "Car Trigger", true, "CarSphereTrigger", Vector3.zero, new Vector3(200, 0, 0), ThreatRegion.Sphere);
         // Special Merge AI Trigger
         MergeAITrigger = BuildTriggerObject("Merge AI Trigger", "Car Trigger", false, "CarBoxTrigger", new Vector3(0, 1, 13.9f), new Vector3(20.0f, 10.37f, 30), ThreatRegion.Merge);
     }
@@ -134,7 +134,7 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
         myGameObject.transform.parent = MyTransform;
         myGameObject.transform.localPosition = Vector3.zero;
         myGameObject.transform.localRotation = Quaternion.identity;
-        myGameObject.transform.localScale = new Vector3(1, 1, 1);
+        myGameObject.transform.localScale = Vector3.one;
 
         // A sphere takes its radius from size.x, so the 200 passed for Sphere is a radius.
         if (triggerScript == "CarSphereTrigger") {
@@ -190,7 +190,7 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 			else {
 				ConnectionStatus = GI_RaceDriverController_ConnectionStatus.Connected;
 				// The previous interface wraps to the last one when the car starts on interface 0.
-				PreviousInterfaceNum = (CurrentInterfaceNum == 0) ? PreviousInterfaceNum = TrackManager.TrackInterfaces.Count - 1 : CurrentInterfaceNum - 1;
+				PreviousInterfaceNum = (CurrentInterfaceNum == 0) ? TrackManager.TrackInterfaces.Count - 1 : CurrentInterfaceNum - 1;
 				CurrentTarget = TrackManager.TrackInterfaces[CurrentInterfaceNum];
 				PreviousTarget = TrackManager.TrackInterfaces[PreviousInterfaceNum];
 				PredictionSpeedRatio = TrackManager.Prediction_SpeedRatio;
@@ -283,12 +283,12 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 			return;	
 		}
 
-		Transform triggerTransform = gObject.transform;
+		Transform carTransform = gObject.transform;
 		GI_RaceDriverAbstractController ai = gObject.GetComponent<GI_RaceDriverAbstractController>();
 		Car car = gObject.GetComponent<Car>();
 		
 
-		if (car != null && ai != null && triggerTransform != null) {	
+		if (car != null && ai != null && carTransform != null) {	
 			// When we have found a match we have entered this parameter quadrant
 			int RaceLine = ai.GetCurrentRaceLine();		
 			// Other cars' speed is measured along this car's heading and clamped at 0, so cars
@@ -296,7 +296,7 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 			float carSpeed = Mathf.Max(Vector3.Dot(MyTransform.forward, car.rigidbody.velocity) * GI_Math.MPSTOMPH, 0);
 			
 			// Update Lane Information
-			float dis = Vector3.Distance(triggerTransform.position, MyTransform.position);
+			float dis = Vector3.Distance(carTransform.position, MyTransform.position);
 			// Only cars within 200 units feed the speed average, but any distance can set a lane's
 			// nearest distance and speed.
 			if (dis < 200) {
@@ -357,12 +357,12 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 		
 	//---------------------------------------------------------
 	public void RegisterInterest(GameObject go, Collider col, Collider trig) {
-		GI_RaceDriverAIThreatInfo i = new GI_RaceDriverAIThreatInfo();
-		i.tiGameObject = go;
-		i.tiCollider = col;
-		i.tiTrigger = trig;
+		GI_RaceDriverAIThreatInfo interest = new GI_RaceDriverAIThreatInfo();
+		interest.tiGameObject = go;
+		interest.tiCollider = col;
+		interest.tiTrigger = trig;
 		
-		InterestObjects.Add(i);
+		InterestObjects.Add(interest);
 	}
 	//---------------------------------------------------------
 
@@ -511,8 +511,8 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 		
 		CurrentPosition = MyCar.GetPosition();
 		CurrentSpeed	= MyCar.GetCurrentMPH();
-		float mC, mF, mE;
-		MyCar.GetHealth( out mC, out mF, out mE );
+		float steeringHealth, engineHealth, brakingHealth;
+		MyCar.GetHealth( out steeringHealth, out engineHealth, out brakingHealth );
 
 		GI_RaceTrackManager_RaceStatus RaceStatus = TrackManager.GetRaceStatus();
 		isBraking      = false;
@@ -560,7 +560,7 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 		// distances.
 		float roadAheadDis = Mathf.Clamp(CurrentSpeed * PredictionSpeedRatio, MinPredictionDistance, MaxPredictionDistance);
 		
-		Vector3 roadAheadPos = TrackManager.GetRoadAheadDirection(CurrentInterfaceNum, TempRLN, PrevRLN,
+		Vector3 roadAheadPos = TrackManager.GetRoadAheadPosition(CurrentInterfaceNum, TempRLN, PrevRLN,
 			Mathf.Clamp01(LaneChangeInterpolator / LaneChangeDuration),
 			CurrentPosition, roadAheadDis, ref mergeInProgress, 150, ref mergeAheadDistance);
 		
@@ -618,8 +618,8 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 						}
 						else if (Threats[(int)ThreatRegion.Front].tiDistance < 5 && CurrentSpeed < 5) {
 							// This assumes the front object has a Car component.
-							Car ai = Threats[(int)ThreatRegion.Front].tiGameObject.GetComponent<Car>();
-							if (ai.GetCurrentMPH() < 5) {
+							Car frontCar = Threats[(int)ThreatRegion.Front].tiGameObject.GetComponent<Car>();
+							if (frontCar.GetCurrentMPH() < 5) {
 								DoRecover = true;
 							}
 						}
@@ -644,7 +644,7 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 				
 				// Last ditch rescue!
 				if (CrashTimer > 20) {
-					float meanConditionPercent = (mC + mF + mE) / 3.0f;
+					float meanConditionPercent = (steeringHealth + engineHealth + brakingHealth) / 3.0f;
 					
 					if (meanConditionPercent < 75 && !FinishedRace) {
 						RetireFromRace();
@@ -656,7 +656,7 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 				}
 
 				// Reverse lasts 35 percent of a step's time; a forward step that moved less than 5
-				// units (25 squared) switches back to reverse.
+				// units (a squared distance under 25) switches back to reverse.
 				if (RecoveryDriveMode == GI_RaceDriverRecoveryDriveMode.Reverse && RecoveryTimer > (RecoveryStepMaxDuration*0.35f)) {
 					RecoveryDriveMode = GI_RaceDriverRecoveryDriveMode.Forward;
 					RecoveryTimer = 0;
@@ -962,12 +962,12 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 								Vector3 m1 = tF.position-tF.forward;
 								Vector3 m2 = tF.position+l2para;
 								m1.y = m2.y = 0f;
-								float isofs = 1f;
-								float isofs2 = 1f;
-								if (GI_Math.SphereSweepSphere(1.5f, p1, p2, 1.5f, m1, m2, ref isofs, ref isofs2) && isofs >= 0 && isofs < closestStraight)
+								float contactStart = 1f;
+								float contactEnd = 1f;
+								if (GI_Math.SphereSweepSphere(1.5f, p1, p2, 1.5f, m1, m2, ref contactStart, ref contactEnd) && contactStart >= 0 && contactStart < closestStraight)
 								{
 									closestIntersect = true;
-									closestStraight = isofs;
+									closestStraight = contactStart;
 									closestVel.x = l2para.x;
 									closestVel.y = l2para.y;
 									closestVel.z = l2para.z;
@@ -982,13 +982,12 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 					{
 						// xp is how far the car travels in the hit fraction of a second; the cut
 						// in speed fades to 0 at 70 units.
-						float xp = (Vector3.Scale(MyRigidBody.velocity,new Vector3(closestStraight,closestStraight,closestStraight))).magnitude;
+						float xp = (MyRigidBody.velocity * closestStraight).magnitude;
 						float rdot = Vector3.Dot(MyTransform.forward, MyRigidBody.velocity);
 						if (rdot > 1f) {
 							Rigidbody tBR = closestGO.rigidbody;
 							float orxdot = Vector3.Dot(MyTransform.forward, tBR.velocity);
-							// 2.2369362920544 converts metres per second to mph.
-							float velAd = (rdot - orxdot)*2.2369362920544f;
+							float velAd = (rdot - orxdot)*GI_Math.MPSTOMPH;
 							if (velAd > 0) {
 								float frp = 1f-(Mathf.Clamp01(xp/(70f)));
 								TargetSpeed -= velAd*frp;
@@ -1002,8 +1001,8 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 					// Front Space Friend Avoidance Check
 					if (Threats[(int)ThreatRegion.Left].tiGameObject != null) {
 						Transform goTransform = Threats[(int)ThreatRegion.Left].tiGameObject.transform;
-						GI_RaceDriverAbstractController RC = Threats[(int)ThreatRegion.Left].tiGameObject.GetComponent<GI_RaceDriverAbstractController>();
-						Car SC = Threats[(int)ThreatRegion.Left].tiGameObject.GetComponent<Car>();
+						GI_RaceDriverAbstractController sideDriver = Threats[(int)ThreatRegion.Left].tiGameObject.GetComponent<GI_RaceDriverAbstractController>();
+						Car sideCar = Threats[(int)ThreatRegion.Left].tiGameObject.GetComponent<Car>();
 						Vector3 localPos = MyTransform.InverseTransformPoint(goTransform.position);
 						
 						// Determine if we are ahead of this AI or not
@@ -1012,14 +1011,14 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 						
 						// A side car on the same race line above 10 mph that is ahead and up to 30
 						// units forward slows this car more the closer it is.
-						if (RC.GetCurrentRaceLine() == TempRLN && SC.GetCurrentMPH() > 10) {
-							// Check to see if car is behind in front space volume
+						if (sideDriver.GetCurrentRaceLine() == TempRLN && sideCar.GetCurrentMPH() > 10) {
+							// Check to see if car is ahead in front space volume
 							if (otherdis < mydis) {
 								if (localPos.z > 0 && localPos.z < 30 && 
 									Mathf.Abs(localPos.x) > 4) {
 									
 									// adjust speed
-									float SpeedDif = SC.GetCurrentMPH();
+									float SpeedDif = sideCar.GetCurrentMPH();
 									if (SpeedDif < TargetSpeed) {
 										SpeedDif = TargetSpeed - SpeedDif/4;
 										float dpos = (1-Mathf.Clamp01(localPos.z / 30));
@@ -1059,22 +1058,22 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 					
 					if (Threats[(int)ThreatRegion.Right].tiGameObject != null) {
 						Transform goTransform = Threats[(int)ThreatRegion.Right].tiGameObject.transform;
-						GI_RaceDriverAbstractController RC = Threats[(int)ThreatRegion.Right].tiGameObject.GetComponent<GI_RaceDriverAbstractController>();
+						GI_RaceDriverAbstractController sideDriver = Threats[(int)ThreatRegion.Right].tiGameObject.GetComponent<GI_RaceDriverAbstractController>();
 						Vector3 localPos = MyTransform.InverseTransformPoint(goTransform.position);
-						Car SC = Threats[(int)ThreatRegion.Right].tiGameObject.GetComponent<Car>();
+						Car sideCar = Threats[(int)ThreatRegion.Right].tiGameObject.GetComponent<Car>();
 						
 						// Determine if we are ahead of this AI or not
 						float mydis = Vector3.Dot(CurrentTarget.Position-MyTransform.position, TrackData.Direction);
 						float otherdis = Vector3.Dot(CurrentTarget.Position-goTransform.position, TrackData.Direction);
 
-						if (RC.GetCurrentRaceLine() == TempRLN && SC.GetCurrentMPH() > 10) {
-							// Check to see if car is behind in front space volume
+						if (sideDriver.GetCurrentRaceLine() == TempRLN && sideCar.GetCurrentMPH() > 10) {
+							// Check to see if car is ahead in front space volume
 							if (otherdis < mydis) {
 								if (localPos.z > 0 && localPos.z < 30 && 
 									Mathf.Abs(localPos.x) > 4) {
 									
 									// adjust speed
-									float SpeedDif = SC.GetCurrentMPH();
+									float SpeedDif = sideCar.GetCurrentMPH();
 									if (SpeedDif < TargetSpeed) {
 										SpeedDif = TargetSpeed - SpeedDif/4;
 										float dpos = (1-Mathf.Clamp01(localPos.z / 30));
@@ -1085,7 +1084,7 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 									}				
 								}
 							}
-							// Check to see if we just had a carspot + left back volume
+							// Check to see if we just had a carspot + right back volume
 							else {
 								if (localPos.z > -0.3f && localPos.z < 0 && 
 									Mathf.Abs(localPos.x) > 4) {
@@ -1103,8 +1102,8 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 							// Only reconsider when a car was seen on this car's own line.
 							if (LaneInfo.Distance[TempRLN] != Mathf.Infinity) {
 								
-								int B = TempRLN;
-								float spd = LaneInfo.Speed[B];
+								int bestRaceLine = TempRLN;
+								float spd = LaneInfo.Speed[bestRaceLine];
 								int newBaseRL = -1;
 								// check to ensure we checked this line even though base is not infinity right away
 								bool overrideStr = false;
@@ -1121,7 +1120,7 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 										
 										if (LaneInfo.Speed[newBaseRL] > spd || 
 											LaneInfo.Distance[newBaseRL] == Mathf.Infinity) {
-											B = newBaseRL;
+											bestRaceLine = newBaseRL;
 											spd = LaneInfo.Speed[newBaseRL];
 											if (LaneInfo.Distance[newBaseRL] == Mathf.Infinity) {
 												// Empty race line found - leave loop
@@ -1143,7 +1142,7 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 										
 										if (LaneInfo.Speed[newBaseRL] > spd || 
 										    LaneInfo.Distance[newBaseRL] == Mathf.Infinity) {
-											B = newBaseRL;
+											bestRaceLine = newBaseRL;
 											spd = LaneInfo.Speed[newBaseRL];
 											if (LaneInfo.Distance[newBaseRL] == Mathf.Infinity) {
 												// Empty race line found - leave loop
@@ -1154,9 +1153,9 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 									}
 								}
 						
-								if (overrideStr || (B != TempRLN && B != -1)) {
+								if (overrideStr || (bestRaceLine != TempRLN && bestRaceLine != -1)) {
 									PrevRLN = TempRLN;
-									CurrRLN = B;
+									CurrRLN = bestRaceLine;
 									LaneChangeDecisionCounter = 0;
 									LaneChangeInterpolator = 0;
 								}	
@@ -1176,9 +1175,9 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 						// Speed drops linearly with distance across the front trigger length, and
 						// to 0 inside 5 units.
 						float speedDif = TargetSpeed - carSpeed/1.5f;
-						float distToCenter = 1.0f - Mathf.Clamp01(Threats[(int)ThreatRegion.Front].tiDistance / ((BoxCollider)Threats[(int)ThreatRegion.Front].tiTrigger).size.z);
+						float closeness = 1.0f - Mathf.Clamp01(Threats[(int)ThreatRegion.Front].tiDistance / ((BoxCollider)Threats[(int)ThreatRegion.Front].tiTrigger).size.z);
 						
-						TargetSpeed -= speedDif*distToCenter;
+						TargetSpeed -= speedDif*closeness;
 						
 						if (TargetSpeed <= 0.1f || Threats[(int)ThreatRegion.Front].tiDistance < 5.0f) {
 							TargetSpeed = 0;
@@ -1211,16 +1210,16 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 
 		// Damage reductions
 
-		if (mC < 25) {
-			mC = 25;
+		if (steeringHealth < 25) {
+			steeringHealth = 25;
 		}
-		if (mE < 50) {
-			mE = 50;
+		if (brakingHealth < 50) {
+			brakingHealth = 50;
 		}
 
-		// Damage scales target speed by a 2:1 weighted mean of mC and mE after the floors, e.g. mC
-		// 25 and mE 50 give (0.5 + 0.5) / 3, a third of the speed.
-		TargetSpeed *= ((mC / 100) * 2 + mE / 100) / 3;
+		// Damage scales target speed by a 2:1 weighted mean of steering and braking health after
+		// the floors, e.g. 25 and 50 give (0.5 + 0.5) / 3, a third of the speed.
+		TargetSpeed *= ((steeringHealth / 100) * 2 + brakingHealth / 100) / 3;
 		
 		float tempThrottle;
 		if (NavMode == GI_RaceDriverNavigationMode.Recovery) {
@@ -1257,10 +1256,10 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 		VectorToTarget.y = 0;
 		VectorToTarget.Normalize(); // don't create new vector instance here
 		
-		Vector3 target2D = new Vector3(MyTransform.forward.x, 0, MyTransform.forward.z);
+		Vector3 forward2D = new Vector3(MyTransform.forward.x, 0, MyTransform.forward.z);
 		// The cross product's magnitude is the sine of the angle between heading and target, and
 		// its y sign gives the side: y below zero steers left.
-		Vector3 localSpaceX = Vector3.Cross(target2D.normalized, (VectorToTarget));
+		Vector3 localSpaceX = Vector3.Cross(forward2D.normalized, (VectorToTarget));
 		
 		float targetSteering = 0.0f;
 		// For the first 250 racing steps, steering is scaled by current speed over top speed, so a
@@ -1391,7 +1390,7 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 			for(; index < 250; index++)
 			{
 				// Get next better interface to work with
-				obstructionTargetInterface = (obstructionTargetInterface == 0) ? obstructionTargetInterface = TrackManager.TrackInterfaces.Count - 1 : obstructionTargetInterface - 1;
+				obstructionTargetInterface = (obstructionTargetInterface == 0) ? TrackManager.TrackInterfaces.Count - 1 : obstructionTargetInterface - 1;
 				GI_RaceTrackManager_TrackInterface ifa = TrackManager.TrackInterfaces[obstructionTargetInterface];
 				
 				// Offset target
@@ -1416,7 +1415,7 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 			for(; index < 250; index++)
 			{
 				// Get next better interface to work with
-				obstructionTargetInterface = (obstructionTargetInterface == 0) ? obstructionTargetInterface = TrackManager.TrackInterfaces.Count - 1 : obstructionTargetInterface - 1;
+				obstructionTargetInterface = (obstructionTargetInterface == 0) ? TrackManager.TrackInterfaces.Count - 1 : obstructionTargetInterface - 1;
 				GI_RaceTrackManager_TrackInterface ifa = TrackManager.TrackInterfaces[obstructionTargetInterface];
 				
 				// Offset target
@@ -1559,7 +1558,7 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 		// SkillBias, e.g. 3.5.
 		if (thisNodeDis < CurrentTarget.Radius) {
 			float quickSpeed = desiredRLNSpeed/SkillBias;
-			CurrentTargetSpeed = desiredRLNSpeed - quickSpeed + (quickSpeed *TrackManager.ComputeAdabptableAISkillFactor(TrackManagerID, SkillLevel));
+			CurrentTargetSpeed = desiredRLNSpeed - quickSpeed + (quickSpeed *TrackManager.ComputeAdaptableAISkillFactor(TrackManagerID, SkillLevel));
 			CurrentTargetSpeed = Mathf.Lerp(PrevTargetSpeed, CurrentTargetSpeed, 1.0f - (thisNodeDis / CurrentTarget.Radius));
 		}
 	}

@@ -429,7 +429,7 @@ public class GI_RaceTrackManager : MonoBehaviour
 
 	// The world position aheadDist along the race line from pos (blending prevRaceLine into raceLine).
 	// Flags a merge when the race line ends within mergeLookAhead.
-	public Vector3 GetRoadAheadDirection(int iface, int raceLine, int prevRaceLine, float blend, Vector3 pos, float aheadDist, ref bool mergeInProgress, float mergeLookAhead, ref float mergeAheadDistance)
+	public Vector3 GetRoadAheadPosition(int iface, int raceLine, int prevRaceLine, float blend, Vector3 pos, float aheadDist, ref bool mergeInProgress, float mergeLookAhead, ref float mergeAheadDistance)
 	{
 		int count = TrackInterfaces.Count;
 		Vector3 from = pos;
@@ -464,7 +464,7 @@ public class GI_RaceTrackManager : MonoBehaviour
 	}
 
 	// The share (0..1) of the skill-dependent part of the node speed that a driver earns; skill 10 earns all.
-	public float ComputeAdabptableAISkillFactor(int competitorID, int skillLevel)
+	public float ComputeAdaptableAISkillFactor(int competitorID, int skillLevel)
 	{
 		return Mathf.Clamp01(skillLevel / 10.0f);
 	}

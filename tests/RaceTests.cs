@@ -38,7 +38,7 @@ public class RaceTests
 	static float PlayerLead()
 	{
 		var shares = Object.FindObjectsOfType(typeof(GI_RaceDriverAIController)).Cast<GI_RaceDriverAIController>()
-			.ToLookup(d => d.tag == "eu", d => Track.ComputeAdabptableAISkillFactor(d.TrackManagerID, d.SkillLevel));
+			.ToLookup(d => d.tag == "eu", d => Track.ComputeAdaptableAISkillFactor(d.TrackManagerID, d.SkillLevel));
 		return shares[true].Single() - shares[false].Max();
 	}
 
