@@ -9,7 +9,7 @@ public class GI_GUIMessageInfo
 	// MESSAGE INFO
 	public string TheMessage;
 	/// <summary>
-	/// Duration is in whatever units the code displaying the message uses; zero is the default.
+	/// Seconds the message stays shown; zero is the default.
 	/// </summary>
 	public float TheDuration = 0.0f;
 	#endregion

@@ -68,11 +68,11 @@ public abstract class GI_RaceDriverAbstractController : MonoBehaviour {
 	{
 		// Without a GUI manager in the scene, messages are dropped silently.
 		if (!GUIManager) return;	
-		GI_GUIMessageInfo nfo = new GI_GUIMessageInfo();
-		nfo.TheController = this;
-		nfo.TheMessage = message;
-		nfo.TheDuration = duration;
-		GUIManager.EnqueueMessage( nfo, GI_GUIMessagePriority.Normal );
+		GI_GUIMessageInfo info = new GI_GUIMessageInfo();
+		info.TheController = this;
+		info.TheMessage = message;
+		info.TheDuration = duration;
+		GUIManager.EnqueueMessage( info, GI_GUIMessagePriority.Normal );
 	}
 	
 	/// <summary>

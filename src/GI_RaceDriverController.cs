@@ -133,8 +133,8 @@ public class GI_RaceDriverController : GI_RaceDriverAbstractController
 			frontTrigger.transform.parent = MyTransform;
 			frontTrigger.transform.localPosition = Vector3.zero;
 			frontTrigger.transform.localRotation = Quaternion.identity;
-			frontTrigger.transform.localScale = new Vector3(1.0f,1.0f,1.0f);
-			BoxCollider frontCollider = (BoxCollider)frontTrigger.AddComponent<BoxCollider>();
+			frontTrigger.transform.localScale = Vector3.one;
+			BoxCollider frontCollider = frontTrigger.AddComponent<BoxCollider>();
 			frontCollider.isTrigger = true;
 			// Box spans roughly z -1 to 28.9 ahead of the car's origin, 2.34 wide, so it covers
 			// the lane in front.
@@ -143,10 +143,10 @@ public class GI_RaceDriverController : GI_RaceDriverAbstractController
 			frontCollider.enabled = true;
 			
 			// Added by name and cast; if the cast yields null the region is left unset.
-			CarTriggerBase triggerScript = frontTrigger.AddComponent("PlayerFrontTrigger") as CarTriggerBase;
-			if (triggerScript)
+			CarTriggerBase frontTriggerScript = frontTrigger.AddComponent("PlayerFrontTrigger") as CarTriggerBase;
+			if (frontTriggerScript)
 			{
-				triggerScript.ColliderRegion = ThreatRegion.Front;	
+				frontTriggerScript.ColliderRegion = ThreatRegion.Front;	
 			}
 			
 			frontTrigger.SetActive(true);
@@ -156,19 +156,19 @@ public class GI_RaceDriverController : GI_RaceDriverAbstractController
 			sphereTrigger.transform.parent = MyTransform;
 			sphereTrigger.transform.localPosition = Vector3.zero;
 			sphereTrigger.transform.localRotation = Quaternion.identity;
-			sphereTrigger.transform.localScale = new Vector3(1.0f,1.0f,1.0f);
+			sphereTrigger.transform.localScale = Vector3.one;
 			
-			SphereCollider sphereCollider = (SphereCollider)sphereTrigger.AddComponent<SphereCollider>();
+			SphereCollider sphereCollider = sphereTrigger.AddComponent<SphereCollider>();
 			sphereCollider.isTrigger = true;
-			sphereCollider.center = new Vector3(0.0f,0.0f,0.0f);
+			sphereCollider.center = Vector3.zero;
 			// Radius 200 makes this a wide proximity sensor around the car, not a contact trigger.
 			sphereCollider.radius = 200.0f;
 			sphereCollider.enabled = true;	
 			
-			CarTriggerBase triggerScript2 = sphereTrigger.AddComponent("CarSphereTrigger") as CarTriggerBase;
-			if (triggerScript2)
+			CarTriggerBase sphereTriggerScript = sphereTrigger.AddComponent("CarSphereTrigger") as CarTriggerBase;
+			if (sphereTriggerScript)
 			{
-				triggerScript2.ColliderRegion = ThreatRegion.Sphere;	
+				sphereTriggerScript.ColliderRegion = ThreatRegion.Sphere;	
 			}
 			
 			sphereTrigger.SetActive(true);	
@@ -207,7 +207,7 @@ public class GI_RaceDriverController : GI_RaceDriverAbstractController
 			
 			// Wraps so the section before interface 0 is the last one, e.g. with 12 interfaces it
 			// is 11.
-			PreviousInterfaceNum = (CurrentInterfaceNum == 0) ? TrackManager.TrackInterfaces.Count - 1 : PreviousInterfaceNum = CurrentInterfaceNum - 1;
+			PreviousInterfaceNum = (CurrentInterfaceNum == 0) ? TrackManager.TrackInterfaces.Count - 1 : CurrentInterfaceNum - 1;
 	
 			CurrentTarget = TrackManager.TrackInterfaces[CurrentInterfaceNum];
 			PreviousTarget = TrackManager.TrackInterfaces[PreviousInterfaceNum];
@@ -305,11 +305,11 @@ public class GI_RaceDriverController : GI_RaceDriverAbstractController
 		float currMPH = MyCar.GetCurrentMPH();
 		// Dot products of unit XZ vectors are cosines: 1 means aligned with the track, 0 sideways,
 		// negative backwards.
-		float targetAngle = Vector3.Dot(ForwardVector2D,CurrentTargetLook2D);
-		float vectorAngle = Vector3.Dot(VelocityVector2D.normalized,CurrentTargetLook2D);
+		float headingDot = Vector3.Dot(ForwardVector2D,CurrentTargetLook2D);
+		float velocityDot = Vector3.Dot(VelocityVector2D.normalized,CurrentTargetLook2D);
 		// Speed threshold is a third of the lower first race-line speed of the two sections, e.g.
 		// 90 and 120 give 30.
-		float maxSpeed = Mathf.Min(CurrentTarget.RaceLineNodes[0].Speed,PreviousTarget.RaceLineNodes[0].Speed) / 3.0f;
+		float minSpeed = Mathf.Min(CurrentTarget.RaceLineNodes[0].Speed,PreviousTarget.RaceLineNodes[0].Speed) / 3.0f;
 		
 		// keep track of time elapsed
 		if (TrackManager.GetRaceStatus() == GI_RaceTrackManager_RaceStatus.Racing)
@@ -326,11 +326,11 @@ public class GI_RaceDriverController : GI_RaceDriverAbstractController
 				
 				// 0.25881 is cos 75°; facing more than 75° off the track direction counts as wrong
 				// way.
-				if (targetAngle < 0.25881f)	
+				if (headingDot < 0.25881f)	
 					wantsRecovery = true;
-				else if (vectorAngle <= 0.0f)
+				else if (velocityDot <= 0.0f)
 					wantsRecovery = true;
-				else if (ColliderEmpty && currMPH <= maxSpeed)
+				else if (ColliderEmpty && currMPH <= minSpeed)
 					wantsRecovery = true;
 				
 				if (wantsRecovery)
@@ -344,15 +344,15 @@ public class GI_RaceDriverController : GI_RaceDriverAbstractController
 		{
 			// Leaves recovery only when facing within 75°, moving forwards and above the threshold
 			// speed.
-			if (targetAngle >= 0.25881f && vectorAngle >= 0.0f && currMPH > maxSpeed)
+			if (headingDot >= 0.25881f && velocityDot >= 0.0f && currMPH > minSpeed)
 			{
 				ActivateRecoveryMode(false);
 				CrashTimer = 0.0f;
 			}
 			CrashTimer += Time.deltaTime;
 			
-			float engineHealth, steeringHealth, brakeHealth;
-			MyCar.GetHealth(out engineHealth, out steeringHealth, out brakeHealth);
+			float steeringHealth, engineHealth, brakeHealth;
+			MyCar.GetHealth(out steeringHealth, out engineHealth, out brakeHealth);
 		}
 		
 		//Clear threat flags
@@ -375,10 +375,10 @@ public class GI_RaceDriverController : GI_RaceDriverAbstractController
 	
 	// Input axes and buttons are handled through the Unity input manager. This is so that the player can trivially
 	// change their input devices for playing the game. All names used in the code below can be directly changed and substituted
-	// in the input modifier. For more information, see GI_InputUtils
+	// in the input manager.
 	private void ProcessInput()
 	{	
-		float newThrottle, newSteering;
+		float newThrottle;
 		
 		float throttleValue = 0.0f;
 		float steeringValue = Input.GetAxis("Steering Axis");
@@ -435,10 +435,9 @@ public class GI_RaceDriverController : GI_RaceDriverAbstractController
 		{
 			if (!UsingWheel)	// Driving game controller, so use smoothing function for steering
 			{
-				newSteering = steeringValue;
 				// Gamepad steering eases toward input at SteerSmoothing per second; a wheel is
 				// used as is.
-				Steering = Mathf.Lerp(Steering,newSteering,SteerSmoothing * Time.deltaTime);
+				Steering = Mathf.Lerp(Steering,steeringValue,SteerSmoothing * Time.deltaTime);
 				Steering = Mathf.Clamp(Steering,-1.0f,1.0f);
 			}
 			else	// Usingwheel, so update steering value 1:1

@@ -9,11 +9,11 @@ public static class GI_StringUtility {
 	/// gives "104th".
 	/// </summary>
 	public static string FormatPosition (int num) {
-		int ones = Mathf.Abs (num % 100);
-		int tensPlace = ones % 10;
+		int lastTwoDigits = Mathf.Abs (num % 100);
+		int lastDigit = lastTwoDigits % 10;
 		// Each suffix takes two letters, so the last digit times two picks its start; 11 to 13 and
 		// digits above 3 use "th".
-		return num.ToString () + "thstndrd".Substring((ones > 10 && ones < 14 || tensPlace > 3) ? 0 : tensPlace*2,2);
+		return num.ToString () + "thstndrd".Substring((lastTwoDigits > 10 && lastTwoDigits < 14 || lastDigit > 3) ? 0 : lastDigit*2,2);
 	}
 	
 	public static string FormatTime (float time){
@@ -27,10 +27,10 @@ public static class GI_StringUtility {
 	}
 	
 	public static string RandomString (int size) {
-		char[] myArray = new char[size];
+		char[] letters = new char[size];
 		for(int i = 0; i < size; i++) {
-			myArray [i] = _chars[Random.Range (0, _chars.Length)];
+			letters [i] = _chars[Random.Range (0, _chars.Length)];
 		}
-		return new string (myArray);
+		return new string (letters);
 	}
 }

@@ -84,28 +84,28 @@ public class SoundController : MonoBehaviour {
 			
 			// Volumes from the sound data are ceilings for SetVolume. A missing entry leaves that
 			// layer at 0.
-			GI_SoundData TempSF = AudioManager.GetSoundData("Car Engine E");
-			if (TempSF != null)
+			GI_SoundData soundData = AudioManager.GetSoundData("Car Engine E");
+			if (soundData != null)
 			{
-				EVolume = TempSF.Volume;
+				EVolume = soundData.Volume;
 			}
 			
-			TempSF = AudioManager.GetSoundData("Car Engine D");
-			if	(TempSF != null)
+			soundData = AudioManager.GetSoundData("Car Engine D");
+			if	(soundData != null)
 			{
-				DVolume = TempSF.Volume;
+				DVolume = soundData.Volume;
 			}
 			
-			TempSF = AudioManager.GetSoundData("Car Engine F");
-			if	(TempSF != null)
+			soundData = AudioManager.GetSoundData("Car Engine F");
+			if	(soundData != null)
 			{
-				FVolume = TempSF.Volume;
+				FVolume = soundData.Volume;
 			}
 			
-			TempSF = AudioManager.GetSoundData("Car Engine L");
-			if	(TempSF != null)
+			soundData = AudioManager.GetSoundData("Car Engine L");
+			if	(soundData != null)
 			{
-				LVolume = TempSF.Volume;
+				LVolume = soundData.Volume;
 			}
 			
 			AudioManager.PlayAudioSource(FAudioID);
@@ -306,13 +306,13 @@ public class SoundController : MonoBehaviour {
 			volume = 0.1f;
 		}
 
-		float maxdnc = 0.5f; //max volume of the D and C engine sounds
-		float minc = 0.2f; //min volume of the C engine noise
+		float fThrottleFloor = 0.5f; //lowest throttle used for the F engine volume
+		float eThrottleFloor = 0.2f; //lowest throttle used for the E engine volume
 
 		if (car.GetGearStatus() == GI_RaceDriverController_GearStatus.Neutral)
 		{
-			maxdnc = 0.5f;
-			minc = 0.5f;
+			fThrottleFloor = 0.5f;
+			eThrottleFloor = 0.5f;
 			volume = 0.1f;
 		}
 
@@ -325,12 +325,12 @@ public class SoundController : MonoBehaviour {
 
 		float fvol = Mathf.Lerp (FVolume/2*0.8f, FVolume/2, normalisedpitch);
 		// The two terms sum to fvol/2, which runs from 0.2 to 0.25 of FVolume. Throttle below
-		// maxdnc counts as maxdnc.
-		AudioManager.SetAudioSourceVolume(FAudioID, (fvol/2*0.7f+fvol/2*0.3f) *Mathf.Clamp(car.GetCurrentThrottle(), maxdnc, 1) *volume, false);
+		// fThrottleFloor counts as fThrottleFloor.
+		AudioManager.SetAudioSourceVolume(FAudioID, (fvol/2*0.7f+fvol/2*0.3f) *Mathf.Clamp(car.GetCurrentThrottle(), fThrottleFloor, 1) *volume, false);
 
 		float evol = Mathf.Lerp (EVolume/2*0.89f, EVolume/2, normalisedpitch);
-		// Likewise, evol/2 runs from 0.2225 to 0.25 of EVolume, with throttle floored at minc.
-		AudioManager.SetAudioSourceVolume(EAudioID, (evol/2*0.8f+evol/2*0.2f) *Mathf.Clamp(car.GetCurrentThrottle(), minc, 1) *volume, false);
+		// Likewise, evol/2 runs from 0.2225 to 0.25 of EVolume, with throttle floored at eThrottleFloor.
+		AudioManager.SetAudioSourceVolume(EAudioID, (evol/2*0.8f+evol/2*0.2f) *Mathf.Clamp(car.GetCurrentThrottle(), eThrottleFloor, 1) *volume, false);
 	}
 	
 	public void Skid(bool play, float volumeFactor)
