@@ -85,9 +85,9 @@ public class GI_RaceCameraManager : MonoBehaviour
 		}
 
 		Transform car = Target.transform;
-		Vector3 back = car.forward;
-		back.y = 0.0f;
-		transform.position = car.position - back.normalized * ChaseDistance + Vector3.up * ChaseHeight;
+		Vector3 forward = car.forward;
+		forward.y = 0.0f;
+		transform.position = car.position - forward.normalized * ChaseDistance + Vector3.up * ChaseHeight;
 		transform.rotation = Quaternion.LookRotation(car.position + Vector3.up - transform.position);
 	}
 

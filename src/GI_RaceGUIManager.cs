@@ -251,7 +251,7 @@ public class GI_RaceGUIManager : MonoBehaviour
 		// The original matrix is kept so it can be restored before the speedo, which positions
 		// itself in raw screen pixels, and before the early return from the pause screen.
 		Matrix4x4 guiMatrix = GUI.matrix;
-		GUI.matrix = Matrix4x4.TRS(new Vector3(0.0f, 0.0f, 0.0f), Quaternion.identity, new Vector3(scaleX, scaleY, 1.0f));
+		GUI.matrix = Matrix4x4.TRS(Vector3.zero, Quaternion.identity, new Vector3(scaleX, scaleY, 1.0f));
 		
 		for(int i=0;i<5;i++){
 			if(GUI.Button(new Rect(i*200+20,920,180,110),optiuni[i].ToString())){
@@ -808,10 +808,7 @@ public class GI_RaceGUIManager : MonoBehaviour
 	private Queue<GI_GUIMessageInfo> Messages = new Queue<GI_GUIMessageInfo>();
 	private GI_GUIMessageInfo CurrentMessage;
 	private float MessageTimer;
-	/// <summary>
-	/// Only x and y are used. The value is set from CalcSize, which returns a Vector2.
-	/// </summary>
-	private Vector3 MessageSize = Vector2.zero;
+	private Vector2 MessageSize = Vector2.zero;
 	private int selectie;
 	/// <summary>
 	/// This array is replaced in Awake by the objects tagged "masini".

@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Issue 5: the game manager, the screens handing on to each other, profiles, cars and tournaments.
+// The game manager, the screens handing on to each other, profiles, cars and tournaments.
 public class GameManagerTests
 {
 	static GI_GameManager GM { get { return GI_GameManager.Instance; } }

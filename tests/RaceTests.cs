@@ -4,7 +4,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// The race (issue 3): each job through the "belis4", "belis4 keyboard" and "Main Menu" scenes, then the track
+// The race: each job through the "belis4", "belis4 keyboard" and "Main Menu" scenes, then the track
 // manager's rules they rest on. Races are seeded; the green light comes after 1 s of "get ready" and a 4 s countdown.
 public class RaceTests
 {

@@ -16,7 +16,7 @@ public class TrackInterfaceTests
 		for(int i = 0; i < 7; i++)
 			ti.AddRaceLineNode(null);
 		Assert.Equal(5, ti.RaceLineNodes.Count);
-		Assert.Equal(new Vector3(0, 0, 0), ti.RaceLineNodes[0].Position);
+		Assert.Equal(Vector3.zero, ti.RaceLineNodes[0].Position);
 		ti.RecalculateRaceLineNode(1, 0.0f);
 		Assert.Equal(-5.0f, ti.RaceLineNodes[1].Position.x, 3);
 	}

@@ -11,7 +11,7 @@ public static class MenuScenes
 		nt.NextTournamentText = Parts.Text("Next Tournament Text", "Next Tournament", new Vector3(0, 2, 0)).transform;
 		nt.NextTournamentAnimCurve = Parts.Ease();
 		nt.NextTournamentAnimSpeed = 0.5f;
-		nt.TournamentNameText = Parts.Text("Tournament Name Text", "", new Vector3(0, 0, 0)).transform;
+		nt.TournamentNameText = Parts.Text("Tournament Name Text", "", Vector3.zero).transform;
 		nt.TournamentNameAnimCurve = Parts.Ease();
 		nt.TournamentNameAnimSpeed = 0.5f;
 		nt.PressAnyKeyObject = Parts.Text("Press Any Key", "Press any key to continue", new Vector3(0, -3, 0)).gameObject;
@@ -37,7 +37,7 @@ public static class MenuScenes
 		Managers.Place();
 		Parts.Camera("Main Camera", new Vector3(0, 0, -10), Vector3.zero);
 		Parts.Obj("Scene Manager", Vector3.zero).AddComponent<GI_SceneManager_ClosingCredits>();
-		Parts.Text("Credits Text", "Thanks for playing", new Vector3(0, 0, 0));
+		Parts.Text("Credits Text", "Thanks for playing", Vector3.zero);
 	}
 
 	public static void BuildDefault()

@@ -8,7 +8,7 @@ public static class ProfileScene
 		Managers.Place();
 		Parts.Camera("Main Camera", new Vector3(0, 1, -10), Vector3.zero);
 		Parts.Obj("Scene Manager", Vector3.zero).AddComponent<GI_SceneManager_Profile>();
-		Parts.Quad("Podium", new Vector3(0, 0, 0), new Vector3(6, 0.5f, 6), Assets.Material("Podium"));
+		Parts.Quad("Podium", Vector3.zero, new Vector3(6, 0.5f, 6), Assets.Material("Podium"));
 		Camera inset = Parts.Camera("Inset Camera", new Vector3(0, 2, -4), Vector3.zero, false);
 		inset.enabled = false;
 

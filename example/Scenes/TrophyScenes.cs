@@ -64,8 +64,7 @@ public static class TrophyScenes
 		cwa.AddWaypoint(Parts.Obj("Entrance Waypoint", new Vector3(0, 10, -40)).transform, 0.3f);
 
 		tr.SeasonStatus = Parts.Text("Season Status", "", new Vector3(0, 30, 0));
-		GameObject master = Pillar("Master Pillar", false);
-		tr.MasterPillar = master;
+		tr.MasterPillar = Pillar("Master Pillar", false);
 		tr.TrophyPillarPrefabs.Add(Engine.Prefab(() => Pillar("Trophy Pillar", true)));
 		tr.FinalWaypointTransform = Parts.Obj("Final Waypoint", new Vector3(0, 15, -70)).transform;
 	}

@@ -227,8 +227,8 @@ namespace UnityEngine
 		public static void RotateAroundPivot(float angle, Vector2 pivotPoint)
 		{
 			Vector2 u = GUI.Unclip(pivotPoint);
-			Vector3 p = new Vector3(u.x, u.y, 0f), one = new Vector3(1f, 1f, 1f);
-			GUI.matrix = Matrix4x4.TRS(p, Quaternion.AngleAxis(angle, new Vector3(0f, 0f, 1f)), one) * Matrix4x4.TRS(-p, Quaternion.identity, one) * GUI.matrix;
+			Vector3 p = new Vector3(u.x, u.y, 0f);
+			GUI.matrix = Matrix4x4.TRS(p, Quaternion.AngleAxis(angle, Vector3.forward), Vector3.one) * Matrix4x4.TRS(-p, Quaternion.identity, Vector3.one) * GUI.matrix;
 		}
 	}
 }

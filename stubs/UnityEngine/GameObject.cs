@@ -7,7 +7,7 @@ namespace UnityEngine
 	public sealed class GameObject : Object
 	{
 		internal readonly List<Component> components = new List<Component>();
-		internal bool self = true, prefab, live, persistent;
+		internal bool active = true, prefab, live, persistent;
 		readonly Transform tr;
 
 		public GameObject() : this("New Game Object") { }
@@ -22,12 +22,12 @@ namespace UnityEngine
 		public string tag { get; set; } = "Untagged";
 		public int layer { get; set; }
 		public Transform transform { get { return tr; } }
-		public bool activeSelf { get { return self; } }
-		public bool activeInHierarchy { get { return self && ((object)tr == null || (object)tr.parent == null || tr.parent.go.activeInHierarchy); } }
+		public bool activeSelf { get { return active; } }
+		public bool activeInHierarchy { get { return active && ((object)tr == null || (object)tr.parent == null || tr.parent.go.activeInHierarchy); } }
 
 		public void SetActive(bool value)
 		{
-			if (self != value) Engine.ChangeActivation(this, () => self = value);
+			if (active != value) Engine.ChangeActivation(this, () => active = value);
 		}
 
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }

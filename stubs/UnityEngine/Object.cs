@@ -79,7 +79,7 @@ namespace UnityEngine
 				foreach (GameObject s in sources)
 				{
 					var d = new GameObject(s.name) { tag = s.tag, layer = s.layer };
-					d.self = s.self;
+					d.active = s.active;
 					map[s] = d;
 					map[s.transform] = d.transform;
 					Transform st = s.transform, dt = d.transform;
