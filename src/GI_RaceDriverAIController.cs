@@ -587,8 +587,8 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 			
 			// Base speed used to detect if we are stuck
 			float baseSpeed = Mathf.Min(CurrentTarget.RaceLineNodes[0].Speed, PreviousTarget.RaceLineNodes[0].Speed) / 4;
-			// CarSpeedSum / CarCount is a float division, so zero nearby cars gives NaN or
-			// Infinity, not an exception; Mathf.Min then keeps the node-based speed for Infinity.
+			// CarSpeedSum / CarCount is a float division, so zero nearby cars gives NaN, not an
+			// exception; Mathf.Min then keeps the node-based speed.
 			baseSpeed = Mathf.Min(LaneInfo.CarSpeedSum / LaneInfo.CarCount / 4, baseSpeed);
 					
 			#region
